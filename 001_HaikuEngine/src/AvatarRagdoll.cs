@@ -7,12 +7,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using Jitter;
 using Jitter.Dynamics;
 using Jitter.LinearMath;
 using Jitter.Collision;
-using Jitter.DataStructures;
 using Jitter.Collision.Shapes;
 using Jitter.Dynamics.Constraints;
 

@@ -1,4 +1,3 @@
-using Haiku.MuseObjectContent;
 
 #region XNA
 using Microsoft.Xna.Framework;

@@ -96,7 +96,7 @@ namespace Haiku.Engine
         /// </summary>
         public void CreateTerrainCollision(Microsoft.Xna.Framework.Graphics.Model model,
             List<InstanceContainer> props, List<HeightMap> propHeightMaps, // so we can determine holes in the terrain
-            Matrix worldScale, int[] terrainTags)
+            Matrix worldScale, params int[] terrainTags)
         {
             this.terrainTags = terrainTags;
 
@@ -503,7 +503,7 @@ namespace Haiku.Engine
         /// </summary>
         public void CreateTerrainCollision(Microsoft.Xna.Framework.Graphics.Model model,
             List<InstanceContainer> props, List<CollisionMesh> instanceCollisionMeshes,
-            Matrix worldScale, int[] terrainTags)
+            Matrix worldScale, params int[] terrainTags)
         {
             this.terrainTags = terrainTags;
 
@@ -648,7 +648,7 @@ namespace Haiku.Engine
         /// compound body, with sizes given as multiples of that instance's scale. Y scale sets the
         /// heights; the larger of the X and Z scales sets the radii.
         /// </summary>
-        public void CreateTerrainCollision(Microsoft.Xna.Framework.Graphics.Model model, List<InstanceContainer> props, Matrix worldScale, int[] terrainTags)
+        public void CreateTerrainCollision(Microsoft.Xna.Framework.Graphics.Model model, List<InstanceContainer> props, Matrix worldScale, params int[] terrainTags)
         {
             this.terrainTags = terrainTags;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework.Content;
 using SynapseGaming.LightingSystem.Effects.Deferred;
 using SynapseGaming.LightingSystem.Effects;
-using InstanceExtension;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SynapseGaming.LightingSystem.Rendering;

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
 
 using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Collision;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Effects;
 

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Haiku.Engine;
+using PelreZo.Gameplay;
 
 namespace PelreZo
 {

@@ -6,16 +6,13 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Media;
 
-using Jitter;
 using Jitter.Dynamics;
 using Jitter.Collision;
 using Jitter.LinearMath;
 using Jitter.Collision.Shapes;
 
 using Haiku.Engine;
-using HeightMap;
 
 using PelreZo.HUD;
 using PelreZo.Gameplay;
@@ -110,7 +107,7 @@ namespace PelreZo
             camStartTransform.Decompose(out camStartScale, out camStartRotation, out camStartTranslation);
 
             Matrix camStartRotationMatrix = Matrix.CreateFromQuaternion(camStartRotation);
-            MatrixHelper.ToYawPitchRoll(camStartRotationMatrix, ref camStartAngles.Y, ref camStartAngles.X, ref camStartAngles.Z);
+            MatrixHelper.ToYawPitchRoll(camStartRotationMatrix, out camStartAngles.Y, out camStartAngles.X, out camStartAngles.Z);
 
             camera = new ChaseCamera(camStartTransform.Translation, camStartAngles, camStartTransform.Up, new Vector3(0, 2, -6.5f), Vector3.Zero);
             CameraManager.Instance.CurrentCamera = camera;
@@ -310,9 +307,9 @@ namespace PelreZo
                 bool prevGliderCrashed = glider.Crashed;
                 Vector3 prevPosition = glider.Position;
 
-                // During PreStart nothing is simulated; the glider, camera, pilot and world are
+                // During PreGame nothing is simulated; the glider, camera, pilot and world are
                 // held at their start state every frame.
-                if (challenge.CurrentState == ChallengeState.PreStart)
+                if (challenge.CurrentState == ChallengeState.PreGame)
                 {
                     // reset things
                     glider.ReInitialize();
@@ -431,7 +428,7 @@ namespace PelreZo
                             fromScreen = new EventSelectMenuScreen();
                         }
 
-                        String[] tipString = ChallengeManager.Instance.GetHintsAndTips();
+                        String[] tipString = ChallengeManager.Instance.GetHintsAndTips(null);
 
                         LoadingScreen.Load(ScreenManager, true, tipString, initialControllingPlayer,
                         new BackgroundScreen(WorldManager.Instance.BackgroundWorldList[PseudoRandom.Next(WorldManager.Instance.BackgroundWorldList.Length)], 

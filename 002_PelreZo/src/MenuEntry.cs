@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Haiku.Engine;
 
 
 namespace PelreZo
@@ -144,6 +145,15 @@ namespace PelreZo
             this.isAvailable = isAvailable;
             this.canSelect = canSelect;
             this.canModify = canModify;
+        }
+
+
+        /// <summary>
+        /// Constructs a new menu MenuEntry that is available and can be selected.
+        /// </summary>
+        public MenuEntry(string text)
+            : this(text, true, true, false)
+        {
         }
 
 

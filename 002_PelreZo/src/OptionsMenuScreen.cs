@@ -34,11 +34,11 @@ namespace PelreZo
         /// Working copies that the handlers edit. Stored settings change only when Save Changes is
         /// chosen, and cancelling reloads these from storage.
         /// </summary>
-        Sensitivity sensitivity = Sensitivity.Medium;
+        Sensitivity sensitivity = Sensitivity.Normal;
         bool invertY = false;
         bool autoCenter = true;
-        Volume musicVolume = Volume.Medium;
-        Volume soundVolume = Volume.Medium;
+        Volume musicVolume = Volume.Normal;
+        Volume soundVolume = Volume.Normal;
 
         #endregion
 

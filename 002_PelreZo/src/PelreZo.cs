@@ -13,8 +13,6 @@ using PelreZo.HUD;
 using Haiku.Engine;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Editor;
-using HeightMapImporter;
 
 namespace PelreZo
 {
@@ -228,9 +226,8 @@ namespace PelreZo
 
 			// NOTE: maxSounds should be a minimum of how many cues you think will be playing
 			//		 at any one point in time to avoid cues being overwritten by new ones.
-            bool result = SoundManager.Instance.Initialise3DAudio(28, 3);		// max 3d sounds = 7 cars * 4 + etc.
-            // The return values of both initialisers are overwritten and never checked.
-            result = StorageManager.Instance.Initialise(Components, "PelreZo Storage");
+            SoundManager.Instance.Initialise3DAudio(28, 3);		// max 3d sounds = 7 cars * 4 + etc.
+            StorageManager.Instance.Initialise(Components, "PelreZo Storage");
             // Also registered as a service so other components can fetch the same SpriteBatch.
             spriteBatch = new SpriteBatch(graphics.GraphicsDevice);			// used to display the splash screen
 			Services.AddService( typeof( SpriteBatch ), spriteBatch );

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Haiku.Engine;
-using Haiku.Engine.Utilities;
 
 namespace PelreZo
 {

@@ -91,7 +91,7 @@ namespace PelreZo
 
             // Set button descriptions.
             buttonMessages[2] = "Find Me";
-            buttonIcons[2] = (int)AButton.Find;
+            buttonIcons[2] = (int)ButtonIcons.X;
 
             // Save high scores
             HighscoreComponent.Instance.TimeBetweenSaves = 60.0f;

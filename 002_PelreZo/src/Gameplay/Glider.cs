@@ -416,7 +416,7 @@ namespace PelreZo.Gameplay
             get { return Matrix.CreateFromYawPitchRoll(currentState.angles.Y, currentState.angles.X, currentState.angles.Z); }
             set 
             { 
-                MatrixHelper.ToYawPitchRoll(value, ref currentState.angles.Y, ref currentState.angles.X, ref currentState.angles.Z);
+                MatrixHelper.ToYawPitchRoll(value, out currentState.angles.Y, out currentState.angles.X, out currentState.angles.Z);
                 UpdateDerivedState();
             }
         } 

@@ -249,7 +249,7 @@ namespace PelreZo.Gameplay
         /// <param name="velocity"></param>
         public void OnGliderCrashed(Vector3 velocity)
         {
-            emotion.SetEmotion(Emotion.Unhappy);
+            emotion.SetEmotion(Emotion.Sad);
             crashed = true;
             if (doRagdoll)
             {
@@ -307,7 +307,7 @@ namespace PelreZo.Gameplay
                 // only during calm flight.
                 if (crashed)
                 {
-                    emotion.SetEmotion(Emotion.Unhappy);
+                    emotion.SetEmotion(Emotion.Sad);
                 }
                 else if(speed > FRIGHTENED_SPEED)
                 {

@@ -6,15 +6,8 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Haiku.Engine;
-using Haiku.JigLib.Dynamics;
-using Haiku.JigLib.Geometry;
-using Haiku.JigLib.TriangleMesh;
-using Haiku.JigLib.RigidBodies;
-using Haiku.JigLib.Collision;
-using Haiku.JigLib.Math;
 
 using PelreZo.HUD;
-using PelreZo.StateManagement;
 
 using DPSF;
 using DPSF.ParticleSystems;

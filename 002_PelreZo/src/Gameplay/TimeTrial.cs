@@ -5,8 +5,6 @@ using Haiku.Engine;
 using PelreZo.HUD;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
-using Haiku.Engine.GamerServices;
-using Haiku.Engine.Debugging;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -338,7 +336,7 @@ namespace PelreZo.Gameplay
 			}
 
 			//target 1
-			UpdateNearestCompassTarget(info, rings[currentRing].Position, (int)HUDLayoutTarget.targetPointer1, camera, projection, screenWidth, screenHeight);
+			UpdateNearestCompassTarget(info, rings[currentRing].Position, (int)CompassPosition.Left, camera, projection, screenWidth, screenHeight);
 		}
 
 		#endregion

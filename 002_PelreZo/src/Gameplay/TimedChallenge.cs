@@ -1,5 +1,4 @@
 using Haiku.Engine;
-using Haiku.Engine.GamerServices;
 using PelreZo.HUD;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -436,8 +435,8 @@ namespace PelreZo.Gameplay
 				projection,
 				screenWidth,
 				screenHeight,
-				ref targetScreenPos,
-				ref info.nearestTargetAngle[target]
+				out targetScreenPos,
+				out info.nearestTargetAngle[target]
 			);
 
 			info.showNearestTargetInsideCompass[target] = false;

@@ -7,7 +7,6 @@ using SynapseGaming.LightingSystem.Lights;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Shadows;
 using Haiku.Engine;
-using Haiku.Engine.Utilities;
 
 namespace PelreZo.Gameplay
 {

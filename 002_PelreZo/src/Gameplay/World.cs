@@ -758,7 +758,7 @@ namespace PelreZo.Gameplay
 
         #endregion
 
-        public void UpdateHUDInfo(PelreZo.HUD.HUDUpdateInfo info, BaseCamera camera, Matrix projection, float screenWidth, float screenHeight)
+        public void UpdateHUDInfo(global::PelreZo.HUD.HUDUpdateInfo info, BaseCamera camera, Matrix projection, float screenWidth, float screenHeight)
         {
         }
     }

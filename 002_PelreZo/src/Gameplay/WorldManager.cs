@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Haiku.Engine;
-using HeightMap;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -9,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
 using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Shaders;
 using SynapseGaming.LightingSystem.Rendering;
 
 namespace PelreZo.Gameplay

@@ -21,7 +21,6 @@ using Haiku.Engine;
 
 using PelreZo.HUD;  // for updating the HUD
 
-using DpsfXbox360;
 
 namespace PelreZo.Gameplay
 {

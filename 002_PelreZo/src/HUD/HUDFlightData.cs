@@ -2,8 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Haiku.Engine;
-using Haiku.Engine.GamerServices;
-using Haiku.Engine.Debugging;
 
 
 namespace PelreZo.HUD

@@ -1,4 +1,3 @@
-using HUD;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Haiku.Engine;

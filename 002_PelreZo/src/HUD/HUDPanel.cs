@@ -5,10 +5,8 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 
 using Haiku.Engine;
-using Haiku.TargetAngles3D;
 
 namespace PelreZo.HUD
 {

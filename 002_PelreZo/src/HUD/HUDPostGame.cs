@@ -641,7 +641,7 @@ namespace PelreZo.HUD
                 nextPlayerMessage.Visible = false;
                 retryMessage.Visible = true;
 
-                PlayerController cont = GamerManager.Instance.CurrentPlayerController;
+                PlayerIndex cont = GamerManager.Instance.CurrentPlayerController;
             }
             else
             {
@@ -658,7 +658,7 @@ namespace PelreZo.HUD
                     // starts from the recentred prompt.
                     nextPlayerMessagePosition = nextPlayerMessage.StaticGlobalPosition;
 
-                    PlayerController cont = GamerManager.Instance.NextPlayerController;
+                    PlayerIndex cont = GamerManager.Instance.NextPlayerController;
                 }
                 continueMessage.Visible = false;
             }

@@ -5,13 +5,12 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 
 namespace DPSF.ParticleSystems
 {
     /// <summary>
-    /// Point-sprite cloud puffs that fade in, hold and fade out around the emitter; call LoadEvents
-    /// before use so the initializer and update events are set.
+    /// Point-sprite cloud puffs that fade in, hold and fade out around the emitter; LoadEvents sets
+    /// the initializer and update events once the system is initialized.
     /// </summary>
     internal class CloudsParticleSystem : DefaultPointSpriteParticleSystem
     {
@@ -22,6 +21,12 @@ namespace DPSF.ParticleSystems
         public CloudsParticleSystem(Microsoft.Xna.Framework.Game cGame)
             : base(cGame)
         { }
+
+        // Sets up the initialization function and events once the system is initialized
+        protected override void AfterInitialize()
+        {
+            LoadEvents();
+        }
 
         // This function is called every draw frame and before the actual drawing is done
         // It is here that the custom effect variables should be initialized for drawing

@@ -63,6 +63,7 @@ namespace DPSF.ParticleSystems
 
     protected override void AfterInitialize()
     {
+      LoadEvents();
       updraftParticleSystem = new ThermalUpdraftParticleSystem(this.Game);
       updraftParticleSystem.AutoInitialize(this.GraphicsDevice, this.ContentManager);
     }

@@ -14,6 +14,12 @@ namespace DPSF.ParticleSystems
         /// </summary>
         public bool mbUseAdditiveBlending = true;
 
+        // Sets up the initialization function and events once the system is initialized
+        protected override void AfterInitialize()
+        {
+            LoadEvents();
+        }
+
         protected override void SetEffectParameters()
         {
             base.SetEffectParameters();

@@ -21,6 +21,12 @@ namespace DPSF.ParticleSystems
     {
     }
 
+    // Sets up the initialization function and events once the system is initialized
+    protected override void AfterInitialize()
+    {
+      LoadEvents();
+    }
+
     protected override void SetEffectParameters()
     {
       // Call our parent versions of the function first

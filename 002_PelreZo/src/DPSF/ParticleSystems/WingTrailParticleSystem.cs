@@ -27,6 +27,12 @@ namespace DPSF.ParticleSystems
 
          #region Initialization Methods
 
+        // Sets up the initialization function and events once the system is initialized
+        protected override void AfterInitialize()
+        {
+            LoadEvents();
+        }
+
         protected override void SetEffectParameters()
         {
             // Make sure to call the base function
