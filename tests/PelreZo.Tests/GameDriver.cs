@@ -23,6 +23,7 @@ namespace PelreZo.Tests
         public readonly PelreZo Game;
         public readonly string StorageFolder;
         public bool Exited;
+        public int Frames;
 
         public GameDriver()
             : this(Path.Combine(Path.GetTempPath(), "PelreZoTests", Guid.NewGuid().ToString("N")))
@@ -52,6 +53,7 @@ namespace PelreZo.Tests
             for (int i = 0; i < frames; i++)
             {
                 Game.Tick();
+                Frames++;
             }
         }
 
@@ -66,7 +68,7 @@ namespace PelreZo.Tests
                 {
                     return;
                 }
-                Game.Tick();
+                Tick(1);
             }
             if (!condition())
             {
@@ -170,6 +172,14 @@ namespace PelreZo.Tests
 
         public void Dispose()
         {
+            // Screens keep process-wide state (the upsell's single instance) until they are removed.
+            if (Screens != null)
+            {
+                foreach (GameScreen screen in Screens.GetScreens())
+                {
+                    Screens.RemoveScreen(screen);
+                }
+            }
             Hold();
             Guide.SimulateTrialMode = true;
             Game.Dispose();
