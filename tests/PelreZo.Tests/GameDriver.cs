@@ -36,8 +36,22 @@ namespace PelreZo.Tests
             EasyStorageSettings.StorageRoot = storageFolder;
             Guide.SimulateTrialMode = true;
             Hold();
+            ResetSettings();
             Game = new PelreZo();
             Game.Exiting += delegate(object sender, EventArgs e) { Exited = true; };
+        }
+
+        /// <summary>
+        /// Puts the settings in memory back to their defaults, as a new process has them.
+        /// </summary>
+        public static void ResetSettings()
+        {
+            StorageManager.Instance.Settings.musicVolume = Volume.Normal;
+            StorageManager.Instance.Settings.sfxVolume = Volume.Normal;
+            for (int i = 0; i < 4; i++)
+            {
+                StorageManager.Instance.PlayerSettings[i] = PlayerSavedSettings.Defaults();
+            }
         }
 
         public ScreenManager Screens
