@@ -70,8 +70,7 @@ namespace PelreZo.Tests
             CreateTerrain();
             RigidBody sphere = CollisionManager.Instance.CreateSphereRigidBody(1);
             sphere.Tag = 3;
-            // Half a unit deep in the plateau, away from its cell's diagonal (Jitter2's edge filter drops
-            // the depth of contacts within about 0.01 of a shared edge).
+            // Half a unit deep in the plateau, away from its cell's diagonal.
             sphere.Position = new JVector(-2, 6.5f, 66);
             // The sphere's contacts: with the terrain, the normal from body2 to body1 (up from the terrain
             // to the sphere), and the deepest penetration; any other counts as wrong.

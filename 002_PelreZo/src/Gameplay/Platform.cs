@@ -117,7 +117,7 @@ namespace PelreZo.Gameplay
         {
             get
             {
-                return transform.Translation.Y + PLATFORM_HEIGHT;
+                return transform.Translation.Y + PLATFORM_HEIGHT * transform.M22;
             }
         }
 
@@ -274,7 +274,7 @@ namespace PelreZo.Gameplay
             Vector2 d = p0 - new Vector2(crate.Position.X, crate.Position.Z);
             float distanceSquaredToCenter = d.LengthSquared();
 
-            float crateY = crate.Position.Y - CRATE_HEIGHT;
+            float crateY = crate.Position.Y - CRATE_HEIGHT * 0.5f;
             float platformY = transform.Translation.Y + PLATFORM_HEIGHT * transform.M22;
             // The crate's base must be within 0.5 of the platform top and within the radius.
             if (distanceSquaredToCenter <= radius * radius &&

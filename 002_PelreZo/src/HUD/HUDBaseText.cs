@@ -26,8 +26,11 @@ namespace PelreZo.HUD
         //Font storage for use on construction:
         private SpriteFont font = null;
 
-        //The text that is drawn.
-        private string text;
+        //The text that is drawn: the builder's text (this runtime's StringBuilder has no shared string to read).
+        private string text
+        {
+            get { return this.textBuilder.ToString(); }
+        }
 
         //A StringBuilder holding the text, also used to measure its size.
         protected StringBuilder textBuilder = new StringBuilder(80);
@@ -107,11 +110,6 @@ namespace PelreZo.HUD
         //Two constructors to assign a string or StringBuilder to the text being drawn.
         protected HUDBaseText()
         {
-            //Share the StringBuilder's internal string so the text follows the builder without new allocations.
-            text = (string)textBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.Instance |
-                System.Reflection.BindingFlags.NonPublic).GetValue(textBuilder);
-            // The setter clears and refills the shared builder instead of replacing the string, so
-            // the text field stays tied to it.
             Text = "";
 
             // This Initialize is private, so it runs only for this class; subclasses run their own
@@ -121,9 +119,6 @@ namespace PelreZo.HUD
 
         protected HUDBaseText(string s)
         {
-            //Share the StringBuilder's internal string so the text follows the builder without new allocations.
-            text = (string)textBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.Instance |
-                System.Reflection.BindingFlags.NonPublic).GetValue(textBuilder);
             Text = s;
 
             CalculateSize();

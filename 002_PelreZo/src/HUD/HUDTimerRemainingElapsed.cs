@@ -35,7 +35,6 @@ namespace PelreZo.HUD
         /// A capacity of 2 holds a zero-padded seconds value such as "07".
         /// </summary>
         System.Text.StringBuilder secondsBuilder = new System.Text.StringBuilder(2);
-        private string secondsString;
 
         #endregion
 
@@ -43,12 +42,6 @@ namespace PelreZo.HUD
 
         public HUDTimerRemainingElapsed()
         {
-            // This reads the builder's internal string through reflection, so that secondsString
-            // reflects later edits to secondsBuilder without a new string being allocated each
-            // frame. It depends on the runtime having a private field named m_StringValue, and it
-            // throws if that field is absent.
-            secondsString = (string)secondsBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(secondsBuilder);
-
             Initialize();
         }
 
@@ -163,7 +156,7 @@ namespace PelreZo.HUD
                 secondsBuilder.Remove(0, secondsBuilder.Length);
                 secondsBuilder.Append(StringManager.Instance.IntStrings[seconds]);
                 secondsBuilder.Insert(0, "0");
-                StringToDigits(secondsDigits, secondsString, activeColor, activeAlpha);
+                StringToDigits(secondsDigits, secondsBuilder.ToString(), activeColor, activeAlpha);
             }
             else
             {

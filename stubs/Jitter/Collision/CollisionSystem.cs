@@ -121,6 +121,8 @@ namespace Jitter.Collision
                 {
                     return false;
                 }
+                // The depth is reported as Jitter2 found it: the edge filter may zero it while it smooths the normal.
+                float depth = penetration;
                 if (!this.edgeFilter.Filter(shapeA, shapeB, ref pointA, ref pointB, ref normal, ref penetration))
                 {
                     return false;
@@ -131,7 +133,7 @@ namespace Jitter.Collision
                 if (handler != null && bodyA != null && bodyB != null)
                 {
                     handler(bodyB, bodyA, Jitter2Math.ToJitter1(pointB), Jitter2Math.ToJitter1(pointA),
-                        Jitter2Math.ToJitter1(normal), penetration);
+                        Jitter2Math.ToJitter1(normal), depth);
                 }
                 return true;
             }
