@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 Microsoft.Xna.Framework.Graphics.SpriteFont: a fixed-size font, every glyph 16x32.
+// Stand-in for XNA 3.1 Microsoft.Xna.Framework.Graphics.SpriteFont: a fixed-size font, every glyph 10x24.
 namespace Microsoft.Xna.Framework.Graphics
 {
     /// <summary>
@@ -7,10 +7,10 @@ namespace Microsoft.Xna.Framework.Graphics
     public class SpriteFont
     {
         /// <summary>The width of every glyph in pixels.</summary>
-        internal const int GlyphWidth = 16;
+        internal const int GlyphWidth = 10;
 
         /// <summary>The height of every line in pixels.</summary>
-        internal const int GlyphHeight = 32;
+        internal const int GlyphHeight = 24;
 
         internal SpriteFont()
         {
