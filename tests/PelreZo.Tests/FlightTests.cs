@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Haiku.Engine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -23,7 +22,7 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartRingRush(driver);
+                GameplayScreen screen = driver.StartChallenge(0);
                 Glider glider = GliderOf(screen);
                 RingRush rush = (RingRush)ChallengeManager.Instance.CurrentChallenge;
                 Vector3 start = glider.Position;
@@ -36,7 +35,7 @@ namespace PelreZo.Tests
                 driver.TickUntil(delegate() { FlyTheCourse(glider, rush); return rush.CurrentState != ChallengeState.PreGame && rush.CurrentState != ChallengeState.InProgress; }, 3000, "the end of the course");
 
                 Assert.Equal(ChallengeState.Completed, rush.CurrentState);
-                HUDUpdateInfo info = (HUDUpdateInfo)Field(screen, "hudUpdateInfo");
+                HUDUpdateInfo info = (HUDUpdateInfo)GameDriver.Field(screen, "hudUpdateInfo");
                 // Every ring counted; the 8500 points alone earn no medal, the total with the time bonus does.
                 Assert.Equal(6 * 1000 + 10 * 250, info.challengeScore);
                 Assert.True(info.bonusScore > 0);
@@ -61,7 +60,7 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartRingRush(driver);
+                GameplayScreen screen = driver.StartChallenge(0);
                 Glider glider = GliderOf(screen);
                 RingRush rush = (RingRush)ChallengeManager.Instance.CurrentChallenge;
                 Vector3 start = glider.Position;
@@ -119,7 +118,7 @@ namespace PelreZo.Tests
                 // A returns to the Free Flight level list.
                 driver.Press(Buttons.A);
                 LevelSelectMenuScreen levels = driver.WaitFor<LevelSelectMenuScreen>();
-                Assert.Equal("Free Flight", Field(levels, "eventType"));
+                Assert.Equal("Free Flight", GameDriver.Field(levels, "eventType"));
                 Assert.NotNull(driver.Find<MainMenuScreen>());
             }
         }
@@ -129,7 +128,7 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartRingRush(driver);
+                GameplayScreen screen = driver.StartChallenge(0);
                 Glider glider = GliderOf(screen);
                 RingRush rush = (RingRush)ChallengeManager.Instance.CurrentChallenge;
                 Vector3 start = glider.Position;
@@ -144,8 +143,8 @@ namespace PelreZo.Tests
                 driver.WaitFor<GameplayScreen>();
                 driver.Tick(5);
                 Assert.NotEqual(held, glider.Position);
-                List<Ring> rings = (List<Ring>)Field(rush, "rings");
-                HUDUpdateInfo info = (HUDUpdateInfo)Field(screen, "hudUpdateInfo");
+                List<Ring> rings = (List<Ring>)GameDriver.Field(rush, "rings");
+                HUDUpdateInfo info = (HUDUpdateInfo)GameDriver.Field(screen, "hudUpdateInfo");
                 FlyThrough(driver, glider, rings[0]);
                 Assert.Equal(1000, info.trueChallengeScore);
 
@@ -178,11 +177,11 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartRingRush(driver);
+                GameplayScreen screen = driver.StartChallenge(0);
                 Glider glider = GliderOf(screen);
                 RingRush rush = (RingRush)ChallengeManager.Instance.CurrentChallenge;
-                List<Ring> rings = (List<Ring>)Field(rush, "rings");
-                HUDUpdateInfo info = (HUDUpdateInfo)Field(screen, "hudUpdateInfo");
+                List<Ring> rings = (List<Ring>)GameDriver.Field(rush, "rings");
+                HUDUpdateInfo info = (HUDUpdateInfo)GameDriver.Field(screen, "hudUpdateInfo");
                 driver.TickUntil(delegate() { return rush.CurrentState == ChallengeState.InProgress; }, 120, "the run");
 
                 // Course order: CheckpointRing01, Ring02, Ring03, CheckpointRing04...
@@ -214,30 +213,9 @@ namespace PelreZo.Tests
             driver.Tick(2);
         }
 
-        /// <summary>
-        /// Challenges, Ring Rush, Razor Tooth Cove, Start: the run is loaded and shown.
-        /// </summary>
-        private static GameplayScreen StartRingRush(GameDriver driver)
-        {
-            driver.ToMainMenu();
-            driver.Choose("Challenges");
-            driver.WaitFor<EventSelectMenuScreen>();
-            driver.Press(Buttons.A);
-            driver.WaitFor<LevelSelectMenuScreen>();
-            driver.Press(Buttons.A);
-            driver.WaitFor<ChallengeInfoMenuScreen>();
-            driver.Choose("Start");
-            return driver.WaitFor<GameplayScreen>();
-        }
-
         private static Glider GliderOf(GameplayScreen screen)
         {
-            return (Glider)Field(screen, "glider");
-        }
-
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            return (Glider)GameDriver.Field(screen, "glider");
         }
 
         /// <summary>
@@ -245,9 +223,9 @@ namespace PelreZo.Tests
         /// </summary>
         private static Ring NextRing(RingRush rush)
         {
-            List<Ring> rings = (List<Ring>)Field(rush, "rings");
-            int[] checkpoints = (int[])Field(rush, "checkpointRingIndices");
-            int current = (int)Field(rush, "currentCheckpoint");
+            List<Ring> rings = (List<Ring>)GameDriver.Field(rush, "rings");
+            int[] checkpoints = (int[])GameDriver.Field(rush, "checkpointRingIndices");
+            int current = (int)GameDriver.Field(rush, "currentCheckpoint");
             for (int i = 0; current < checkpoints.Length && i <= checkpoints[current]; i++)
             {
                 if (rings[i].Active)

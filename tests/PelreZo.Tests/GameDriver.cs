@@ -26,8 +26,16 @@ namespace PelreZo.Tests
         public int Frames;
 
         public GameDriver()
-            : this(Path.Combine(Path.GetTempPath(), "PelreZoTests", Guid.NewGuid().ToString("N")))
+            : this(NewStorageFolder())
         {
+        }
+
+        /// <summary>
+        /// A storage folder no test has used.
+        /// </summary>
+        public static string NewStorageFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "PelreZoTests", Guid.NewGuid().ToString("N"));
         }
 
         public GameDriver(string storageFolder)
@@ -172,6 +180,43 @@ namespace PelreZo.Tests
             }
             Assert.StartsWith(entryText, Selected(menu));
             Press(Buttons.A);
+        }
+
+        /// <summary>
+        /// From launch through Challenges to the given row of the event menu, in Razor Tooth Cove
+        /// by day, started from the challenge stats: the run is loaded and shown.
+        /// </summary>
+        public GameplayScreen StartChallenge(int eventRow)
+        {
+            ToMainMenu();
+            Choose("Challenges");
+            WaitFor<EventSelectMenuScreen>();
+            for (int i = 0; i < eventRow; i++)
+            {
+                Press(Buttons.DPadDown);
+            }
+            Press(Buttons.A);
+            WaitFor<LevelSelectMenuScreen>();
+            Press(Buttons.A);
+            WaitFor<ChallengeInfoMenuScreen>();
+            Choose("Start");
+            return WaitFor<GameplayScreen>();
+        }
+
+        /// <summary>
+        /// A private field of the object or of one of its base classes.
+        /// </summary>
+        public static object Field(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    return field.GetValue(owner);
+                }
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
         }
 
         /// <summary>

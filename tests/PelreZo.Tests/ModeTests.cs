@@ -24,11 +24,12 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartChallenge(driver, 1);
-                Glider glider = (Glider)Field(screen, "glider");
+                Guide.SimulateTrialMode = false;
+                GameplayScreen screen = driver.StartChallenge(1);
+                Glider glider = (Glider)GameDriver.Field(screen, "glider");
                 BaseChallenge delivery = ChallengeManager.Instance.CurrentChallenge;
-                Platform platform = ((List<Platform>)Field(delivery, "platforms"))[0];
-                Crate crate = ((List<Crate>)Field(delivery, "crates"))[0];
+                Platform platform = ((List<Platform>)GameDriver.Field(delivery, "platforms"))[0];
+                Crate crate = ((List<Crate>)GameDriver.Field(delivery, "crates"))[0];
                 driver.TickUntil(delegate() { return delivery.CurrentState == ChallengeState.InProgress; }, 150, "the countdown");
                 Assert.True(crate.AttachedToGlider);
 
@@ -56,17 +57,18 @@ namespace PelreZo.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameplayScreen screen = StartChallenge(driver, 2);
-                Glider glider = (Glider)Field(screen, "glider");
+                Guide.SimulateTrialMode = false;
+                GameplayScreen screen = driver.StartChallenge(2);
+                Glider glider = (Glider)GameDriver.Field(screen, "glider");
                 BaseChallenge collector = ChallengeManager.Instance.CurrentChallenge;
-                List<Star> stars = (List<Star>)Field(collector, "stars");
-                Clock clock = ((List<Clock>)Field(collector, "clocks"))[0];
+                List<Star> stars = (List<Star>)GameDriver.Field(collector, "stars");
+                Clock clock = ((List<Clock>)GameDriver.Field(collector, "clocks"))[0];
 
                 Collect(driver, glider, stars[0].Position, delegate() { return !stars[0].Visible; });
                 Assert.Equal(50, Score(collector));
 
                 Collect(driver, glider, clock.Position, delegate() { return !clock.Visible; });
-                Assert.Equal(180.0f + 30.0f, (float)Field(collector, "timeLimit") + (float)Field(collector, "timeAddedBank"), 3);
+                Assert.Equal(180.0f + 30.0f, (float)GameDriver.Field(collector, "timeLimit") + (float)GameDriver.Field(collector, "timeAddedBank"), 3);
 
                 // The second bronze star is worth 50 at the multiplier of 1.02 the first one left.
                 Collect(driver, glider, stars[1].Position, delegate() { return !stars[1].Visible; });
@@ -100,9 +102,9 @@ namespace PelreZo.Tests
                 // Player one takes a bronze star and dives into the ground; player two takes two.
                 for (int player = 0; player < 2; player++)
                 {
-                    Glider glider = (Glider)Field(screen, "glider");
+                    Glider glider = (Glider)GameDriver.Field(screen, "glider");
                     BaseChallenge collector = ChallengeManager.Instance.CurrentChallenge;
-                    List<Star> stars = (List<Star>)Field(collector, "stars");
+                    List<Star> stars = (List<Star>)GameDriver.Field(collector, "stars");
                     Assert.Equal(player, GamerManager.Instance.CurrentPlayer);
                     for (int star = 0; star <= player; star++)
                     {
@@ -230,28 +232,6 @@ namespace PelreZo.Tests
         }
 
         /// <summary>
-        /// From launch, unlocked, to the given challenge (row of the event menu) in Razor Tooth Cove
-        /// by day, flown by player one.
-        /// </summary>
-        static GameplayScreen StartChallenge(GameDriver driver, int eventRow)
-        {
-            Guide.SimulateTrialMode = false;
-            driver.ToMainMenu();
-            driver.Choose("Challenges");
-            driver.WaitFor<EventSelectMenuScreen>();
-            for (int i = 0; i < eventRow; i++)
-            {
-                driver.Press(Buttons.DPadDown);
-            }
-            driver.Press(Buttons.A);
-            driver.WaitFor<LevelSelectMenuScreen>();
-            driver.Press(Buttons.A);
-            driver.WaitFor<ChallengeInfoMenuScreen>();
-            driver.Press(Buttons.A);
-            return driver.WaitFor<GameplayScreen>();
-        }
-
-        /// <summary>
         /// Flies toward an item at its height until it is taken.
         /// </summary>
         static void Collect(GameDriver driver, Glider glider, Vector3 item, Func<bool> taken)
@@ -298,7 +278,7 @@ namespace PelreZo.Tests
 
         static long Score(BaseChallenge challenge)
         {
-            return (long)Field(challenge, "challengeScore") + (long)Field(challenge, "challengeScoreBank");
+            return (long)GameDriver.Field(challenge, "challengeScore") + (long)GameDriver.Field(challenge, "challengeScoreBank");
         }
 
         static string Encode(string gamer, long score, string eventName)
@@ -308,22 +288,6 @@ namespace PelreZo.Tests
             highscore.Score = score;
             highscore.EventName = eventName;
             return highscore.Encode();
-        }
-
-        /// <summary>
-        /// A private field of the object or of one of its base classes.
-        /// </summary>
-        static object Field(object owner, string name)
-        {
-            for (Type type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (field != null)
-                {
-                    return field.GetValue(owner);
-                }
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
         }
     }
 }

@@ -14,11 +14,6 @@ namespace PelreZo.Tests
     /// </summary>
     public class StorageTests
     {
-        static string NewFolder()
-        {
-            return Path.Combine(Path.GetTempPath(), "PelreZoTests", Guid.NewGuid().ToString("N"));
-        }
-
         /// <summary>
         /// Puts values in memory unlike the ones a test expects, as a new process would not have them.
         /// </summary>
@@ -42,7 +37,7 @@ namespace PelreZo.Tests
         [Fact]
         public void SavedSettingsComeBackAndApplyTheVolumeOnTheNextLaunch()
         {
-            string folder = NewFolder();
+            string folder = GameDriver.NewStorageFolder();
             try
             {
                 using (GameDriver driver = new GameDriver(folder))
@@ -73,7 +68,7 @@ namespace PelreZo.Tests
         [Fact]
         public void ACorruptOrMissingSettingsFileGivesTheDefaults()
         {
-            string folder = NewFolder();
+            string folder = GameDriver.NewStorageFolder();
             string container = Path.Combine(folder, "PelreZo Storage");
             Directory.CreateDirectory(container);
             File.WriteAllText(Path.Combine(container, "settings.xml"), "<SavedSettings><musicVolume>Hi");
