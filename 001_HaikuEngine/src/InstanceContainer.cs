@@ -15,7 +15,7 @@ namespace Haiku.Engine
     /// the copy's index into the bone palette, and transforms holds one matrix per copy, so moving
     /// or hiding (zero scale) a copy is a write to transforms.
     /// </summary>
-    public class InstanceContainer : IDisposable
+    public class InstanceContainer
     {
         /// <summary>
         /// Size of the skinning bone palette: the most instances one container holds.
@@ -133,11 +133,6 @@ namespace Haiku.Engine
         /// </summary>
         public void AddInstance(IInstanceSourceData source, Matrix transform)
         {
-            if (!HasSpaceForInstance(source))
-            {
-                throw new InvalidOperationException("The instance container is full.");
-            }
-
             int baseVertex = vertices.Count;
             byte instanceIndex = (byte)instanceCount;
             foreach (VertexPositionNormalTextureBump sourceVertex in source.Vertices)
@@ -162,22 +157,25 @@ namespace Haiku.Engine
         }
 
         /// <summary>
-        /// Builds the merged buffers (when there is geometry) and the scene object, whose bone
-        /// palette is transforms. Call once, after the last AddInstance.
+        /// Builds the scene object, whose bone palette is transforms, and (when there is geometry)
+        /// the merged buffers, which it draws as one mesh with the container's effect. Call once,
+        /// after the last AddInstance.
         /// </summary>
         public void Build()
         {
             Array.Resize(ref transforms, instanceCount);
 
+            sceneObject = new SceneObject();
             if (vertices.Count > 0)
             {
                 vertexBuffer = new VertexBuffer(graphicsDevice, vertices.Count * VertexStride);
                 vertexBuffer.SetData<InstanceVertex>(vertices.ToArray());
                 indexBuffer = new IndexBuffer(graphicsDevice, indices.Count * sizeof(ushort), IndexElementSize.SixteenBits);
                 indexBuffer.SetData<ushort>(indices.ToArray());
+                sceneObject.RenderableMeshes.Add(new RenderableMesh(sceneObject, effect, Matrix.Identity,
+                    vertexBuffer, indexBuffer, 0, VertexCount, VertexStride, PrimitiveCount, 0));
             }
 
-            sceneObject = new SceneObject();
             sceneObject.SkinBones = transforms;
             sceneObject.ObjectType = ObjectType.Dynamic;
             sceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;

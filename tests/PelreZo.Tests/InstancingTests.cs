@@ -6,6 +6,7 @@ using Haiku.Engine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using SynapseGaming.LightingSystem.Core;
+using SynapseGaming.LightingSystem.Effects.Deferred;
 using SynapseGaming.LightingSystem.Rendering;
 using Xunit;
 
@@ -90,6 +91,33 @@ namespace PelreZo.Tests
             Assert.Equal(InstanceContainer.MaxInstances, InstanceManager.Instance.ContainerList[1].InstanceCount);
             Assert.Equal(1, InstanceManager.Instance.ContainerList[2].InstanceCount);
             AssertNear(new Vector3(0, 7, 0), InstanceManager.Instance.ContainerList[2].transforms[0].Translation);
+
+            // A source with geometry: the scene object draws the merged copies as one mesh with the container's effect.
+            DeferredObjectEffect effect = new DeferredObjectEffect();
+            InstanceContainer triangles = new InstanceContainer(RenderManager.Instance.Graphics.GraphicsDevice, effect);
+            triangles.AddInstance(new Triangle(), Matrix.Identity);
+            triangles.AddInstance(new Triangle(), Matrix.Identity);
+            triangles.Build();
+            RenderableMesh mesh = Assert.Single(triangles.sceneObject.RenderableMeshes);
+            Assert.Same(effect, mesh.Effect);
+            Assert.Equal(2, mesh.PrimitiveCount);
+            Assert.Equal(6, mesh.VertexCount);
+        }
+
+        /// <summary>
+        /// A source of one triangle.
+        /// </summary>
+        class Triangle : IInstanceSourceData
+        {
+            public VertexPositionNormalTextureBump[] Vertices
+            {
+                get { return new VertexPositionNormalTextureBump[3]; }
+            }
+
+            public short[] Indices
+            {
+                get { return new short[] { 0, 1, 2 }; }
+            }
         }
 
         [Fact]

@@ -1,30 +1,47 @@
-// Stand-in for SunBurn SynapseGaming.LightingSystem.Rendering.RenderableMesh: one model mesh part of a scene object.
+// Stand-in for SunBurn SynapseGaming.LightingSystem.Rendering.RenderableMesh: one drawable piece of a scene object.
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace SynapseGaming.LightingSystem.Rendering
 {
     /// <summary>
-    /// One mesh part of a scene object: its effect, placement and geometry buffers.
+    /// One drawable piece of a scene object (a model mesh part, or geometry handed in): its effect,
+    /// placement and geometry buffers.
     /// </summary>
     public class RenderableMesh
     {
         private SceneObject sceneObject;
-        private ModelMesh mesh;
-        private ModelMeshPart part;
         private Effect effect;
         private Matrix meshTransform;
+        private VertexBuffer vertexBuffer;
+        private IndexBuffer indexBuffer;
+        private int vertexStreamOffset;
+        private int vertexCount;
+        private int vertexStride;
+        private int primitiveCount;
+        private int elementStart;
 
-        internal RenderableMesh(SceneObject sceneObject, ModelMesh mesh, ModelMeshPart part, Effect effect, Matrix meshTransform)
+        /// <summary>
+        /// Makes a piece of the scene object drawn with the effect: vertexCount vertices of vertexStride
+        /// bytes from vertexStreamOffset, and primitiveCount triangles from index elementStart.
+        /// </summary>
+        public RenderableMesh(SceneObject sceneObject, Effect effect, Matrix meshTransform,
+            VertexBuffer vertexBuffer, IndexBuffer indexBuffer, int vertexStreamOffset, int vertexCount,
+            int vertexStride, int primitiveCount, int elementStart)
         {
             this.sceneObject = sceneObject;
-            this.mesh = mesh;
-            this.part = part;
             this.effect = effect;
             this.meshTransform = meshTransform;
+            this.vertexBuffer = vertexBuffer;
+            this.indexBuffer = indexBuffer;
+            this.vertexStreamOffset = vertexStreamOffset;
+            this.vertexCount = vertexCount;
+            this.vertexStride = vertexStride;
+            this.primitiveCount = primitiveCount;
+            this.elementStart = elementStart;
         }
 
-        /// <summary>Gets the effect the part is drawn with (the mesh's effect).</summary>
+        /// <summary>Gets the effect the piece is drawn with.</summary>
         public Effect Effect
         {
             get { return this.effect; }
@@ -36,46 +53,46 @@ namespace SynapseGaming.LightingSystem.Rendering
             get { return this.meshTransform * this.sceneObject.World; }
         }
 
-        /// <summary>Gets the mesh's vertex buffer.</summary>
+        /// <summary>Gets the vertex buffer.</summary>
         public VertexBuffer VertexBuffer
         {
-            get { return this.mesh.VertexBuffer; }
+            get { return this.vertexBuffer; }
         }
 
-        /// <summary>Gets the mesh's index buffer.</summary>
+        /// <summary>Gets the index buffer.</summary>
         public IndexBuffer IndexBuffer
         {
-            get { return this.mesh.IndexBuffer; }
+            get { return this.indexBuffer; }
         }
 
-        /// <summary>Gets the byte offset of the part's vertices.</summary>
+        /// <summary>Gets the byte offset of the piece's vertices.</summary>
         public int VertexStreamOffset
         {
-            get { return this.part.StreamOffset; }
+            get { return this.vertexStreamOffset; }
         }
 
-        /// <summary>Gets the part's vertex count.</summary>
+        /// <summary>Gets the piece's vertex count.</summary>
         public int VertexCount
         {
-            get { return this.part.NumVertices; }
+            get { return this.vertexCount; }
         }
 
         /// <summary>Gets the vertex size in bytes.</summary>
         public int VertexStride
         {
-            get { return this.part.VertexStride; }
+            get { return this.vertexStride; }
         }
 
-        /// <summary>Gets the part's triangle count.</summary>
+        /// <summary>Gets the piece's triangle count.</summary>
         public int PrimitiveCount
         {
-            get { return this.part.PrimitiveCount; }
+            get { return this.primitiveCount; }
         }
 
-        /// <summary>Gets the part's first index.</summary>
+        /// <summary>Gets the piece's first index.</summary>
         public int ElementStart
         {
-            get { return this.part.StartIndex; }
+            get { return this.elementStart; }
         }
     }
 }

@@ -21,7 +21,7 @@ namespace SynapseGaming.LightingSystem.Rendering
         private Matrix[] skinBones;
 
         /// <summary>
-        /// Makes an object with no model and no meshes (its geometry comes from elsewhere, e.g. skin bones).
+        /// Makes an object with no model and no meshes until renderable meshes are added.
         /// </summary>
         public SceneObject()
         {
@@ -42,7 +42,9 @@ namespace SynapseGaming.LightingSystem.Rendering
                 Matrix meshTransform = boneTransforms[mesh.ParentBone.Index];
                 for (int p = 0; p < mesh.MeshParts.Count; p++)
                 {
-                    this.renderableMeshes.Add(new RenderableMesh(this, mesh, mesh.MeshParts[p], mesh.Effects[p], meshTransform));
+                    ModelMeshPart part = mesh.MeshParts[p];
+                    this.renderableMeshes.Add(new RenderableMesh(this, mesh.Effects[p], meshTransform, mesh.VertexBuffer,
+                        mesh.IndexBuffer, part.StreamOffset, part.NumVertices, part.VertexStride, part.PrimitiveCount, part.StartIndex));
                 }
 
                 BoundingSphere meshSphere = mesh.BoundingSphere.Transform(meshTransform);
