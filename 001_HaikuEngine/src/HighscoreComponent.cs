@@ -224,13 +224,7 @@ namespace Haiku.Engine
 
             // Read once only, even if the read fails part way.
             this.scoresLoaded = true;
-            try
-            {
-                StorageManager.Instance.LoadScores(AddLoadedScore);
-            }
-            catch (Exception)
-            {
-            }
+            StorageManager.Instance.LoadScores(AddLoadedScore);
 
             RaiseHighscoresChanged();
         }
@@ -258,15 +252,9 @@ namespace Haiku.Engine
                 return;
             }
 
-            try
+            if (StorageManager.Instance.SaveScores(this.globalScores, this.localScores))
             {
-                if (StorageManager.Instance.SaveScores(this.globalScores, this.localScores))
-                {
-                    this.unsavedChanges = false;
-                }
-            }
-            catch (Exception)
-            {
+                this.unsavedChanges = false;
             }
 
             // A failed save is tried again after TimeBetweenSaves.

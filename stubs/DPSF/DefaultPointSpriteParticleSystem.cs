@@ -130,12 +130,6 @@ namespace DPSF
             get { return this.projection; }
         }
 
-        /// <summary>Gets how many particles are alive.</summary>
-        public int NumberOfActiveParticles
-        {
-            get { return this.particles.Count; }
-        }
-
         #endregion
 
         #region Life cycle

@@ -12,13 +12,6 @@ namespace EasyStorage
         private SaveDeviceEventResponse response;
         private PlayerIndex? playerToPrompt;
 
-        /// <summary>Creates the arguments for the player who would be prompted.</summary>
-        public SaveDeviceEventArgs(SaveDeviceEventResponse response, PlayerIndex? playerToPrompt)
-        {
-            this.response = response;
-            this.playerToPrompt = playerToPrompt;
-        }
-
         /// <summary>Gets or sets what the device does next.</summary>
         public SaveDeviceEventResponse Response
         {

@@ -34,11 +34,5 @@ namespace Microsoft.Xna.Framework
         {
             get { return this.totalGameTime; }
         }
-
-        /// <summary>Always false.</summary>
-        public bool IsRunningSlowly
-        {
-            get { return false; }
-        }
     }
 }

@@ -44,12 +44,6 @@ namespace Microsoft.Xna.Framework
             return FromNumerics(System.Numerics.Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll));
         }
 
-        /// <summary>The rotation of a pure rotation matrix.</summary>
-        public static Quaternion CreateFromRotationMatrix(Matrix matrix)
-        {
-            return FromNumerics(System.Numerics.Quaternion.CreateFromRotationMatrix(matrix.ToNumerics()));
-        }
-
         /// <summary>Converts to the System.Numerics quaternion.</summary>
         internal System.Numerics.Quaternion ToNumerics()
         {

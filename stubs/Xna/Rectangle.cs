@@ -43,11 +43,5 @@ namespace Microsoft.Xna.Framework
         {
             get { return this.Y; }
         }
-
-        /// <summary>Y + Height.</summary>
-        public int Bottom
-        {
-            get { return this.Y + this.Height; }
-        }
     }
 }

@@ -132,12 +132,6 @@ namespace Microsoft.Xna.Framework
             return (a - b).Length();
         }
 
-        /// <summary>The squared distance between two points.</summary>
-        public static float DistanceSquared(Vector3 a, Vector3 b)
-        {
-            return (a - b).LengthSquared();
-        }
-
         /// <summary>Linear interpolation from a to b by amount.</summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float amount)
         {

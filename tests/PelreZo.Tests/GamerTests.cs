@@ -30,5 +30,19 @@ namespace PelreZo.Tests
             Assert.Equal("Player - 2", gamers.NameFromPlayer(1));
             Assert.Null(gamers.NameFromPlayer(2));
         }
+
+        [Fact]
+        public void AGamerSigningInOnThePlayersPadNamesThePlayerUntilSigningOut()
+        {
+            SignedInGamer.SignOut(PlayerIndex.One);
+            GamerManager.CreateInstance(PlayerIndex.One);
+            GamerManager gamers = GamerManager.Instance;
+
+            SignedInGamer.SignIn(PlayerIndex.One, "Glider Ace", false);
+            Assert.Equal("Glider Ace", gamers.CurrentPlayerName);
+
+            SignedInGamer.SignOut(PlayerIndex.One);
+            Assert.Equal("Player - 1", gamers.CurrentPlayerName);
+        }
     }
 }

@@ -12,7 +12,6 @@ namespace SynapseGaming.LightingSystem.Rendering
     /// </summary>
     public class SceneObject
     {
-        private Model model;
         private Matrix world = Matrix.Identity;
         private ObjectVisibility visibility = ObjectVisibility.Rendered;
         private ObjectType objectType = ObjectType.Dynamic;
@@ -32,8 +31,6 @@ namespace SynapseGaming.LightingSystem.Rendering
         /// </summary>
         public SceneObject(Model model)
         {
-            this.model = model;
-
             Matrix[] boneTransforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(boneTransforms);
             for (int i = 0; i < model.Meshes.Count; i++)
@@ -52,12 +49,6 @@ namespace SynapseGaming.LightingSystem.Rendering
                     ? meshSphere
                     : BoundingSphere.CreateMerged(this.objectBoundingSphere, meshSphere);
             }
-        }
-
-        /// <summary>Gets the model (null for an object made without one).</summary>
-        public Model Model
-        {
-            get { return this.model; }
         }
 
         /// <summary>Gets or sets the world transform.</summary>

@@ -15,12 +15,6 @@ namespace Microsoft.Xna.Framework.Audio
             this.name = name;
         }
 
-        /// <summary>Gets the category's name.</summary>
-        public string Name
-        {
-            get { return this.name; }
-        }
-
         /// <summary>Gets the volume last set for this category (1 until set; stand-in only, for tests).</summary>
         public float Volume
         {

@@ -14,7 +14,5 @@ namespace Microsoft.Xna.Framework.GamerServices
         Sad,
         /// <summary>Angry.</summary>
         Angry,
-        /// <summary>Surprised.</summary>
-        Surprised,
     }
 }

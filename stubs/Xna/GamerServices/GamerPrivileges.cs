@@ -13,11 +13,10 @@ namespace Microsoft.Xna.Framework.GamerServices
             this.allowPurchaseContent = allowPurchaseContent;
         }
 
-        /// <summary>Gets whether the profile may buy content; a test may set it.</summary>
+        /// <summary>Gets whether the profile may buy content.</summary>
         public bool AllowPurchaseContent
         {
             get { return this.allowPurchaseContent; }
-            set { this.allowPurchaseContent = value; }
         }
     }
 }

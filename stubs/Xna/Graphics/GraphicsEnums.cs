@@ -1,5 +1,4 @@
 // Stand-in for the XNA 3.1 Microsoft.Xna.Framework.Graphics enums the game uses (values kept only).
-using System;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -14,47 +13,42 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SpriteBlendMode
     {
         /// <summary>Alpha blending.</summary>
-        AlphaBlend = 1,
+        AlphaBlend,
     }
 
     /// <summary>Sprite sorting.</summary>
     public enum SpriteSortMode
     {
         /// <summary>Drawn at once.</summary>
-        Immediate = 1,
+        Immediate,
     }
 
     /// <summary>Whether SpriteBatch saves the device state.</summary>
     public enum SaveStateMode
     {
-        /// <summary>Nothing saved.</summary>
-        None = 0,
         /// <summary>State saved and restored.</summary>
-        SaveState = 1,
+        SaveState,
     }
 
     /// <summary>Blend factors.</summary>
     public enum Blend
     {
         /// <summary>Factor one.</summary>
-        One = 2,
+        One,
     }
 
     /// <summary>Buffers to clear.</summary>
-    [Flags]
     public enum ClearOptions
     {
         /// <summary>The depth buffer.</summary>
-        DepthBuffer = 2,
+        DepthBuffer,
     }
 
     /// <summary>Size of an index.</summary>
     public enum IndexElementSize
     {
         /// <summary>16-bit indices.</summary>
-        SixteenBits = 0,
-        /// <summary>32-bit indices.</summary>
-        ThirtyTwoBits = 1,
+        SixteenBits,
     }
 
     /// <summary>Multi-sampling.</summary>

@@ -30,13 +30,13 @@ namespace Microsoft.Xna.Framework.Input
         /// <summary>Right bumper.</summary>
         RightShoulder = 512,
         /// <summary>A.</summary>
-        A = 4096,
+        A = 1024,
         /// <summary>B.</summary>
-        B = 8192,
+        B = 2048,
         /// <summary>X.</summary>
-        X = 16384,
+        X = 4096,
         /// <summary>Y.</summary>
-        Y = 32768,
+        Y = 8192,
     }
 
     /// <summary>

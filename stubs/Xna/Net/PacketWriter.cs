@@ -14,19 +14,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        /// <summary>Gets the number of bytes written.</summary>
-        public int Length
-        {
-            get { return (int)this.BaseStream.Length; }
-        }
-
-        /// <summary>Gets or sets the write position.</summary>
-        public int Position
-        {
-            get { return (int)this.BaseStream.Position; }
-            set { this.BaseStream.Position = value; }
-        }
-
         internal byte[] TakeData()
         {
             byte[] data = ((MemoryStream)this.BaseStream).ToArray();

@@ -7,6 +7,6 @@ namespace Microsoft.Xna.Framework.Net
     public enum SendDataOptions
     {
         /// <summary>Guaranteed, in the order sent.</summary>
-        ReliableInOrder = 3,
+        ReliableInOrder,
     }
 }
