@@ -1,4 +1,4 @@
-// Stand-in for SunBurn SynapseGaming.LightingSystem.Rendering.SceneObject: keeps its model, placement and bounds; nothing drawn.
+// Stand-in for SunBurn SynapseGaming.LightingSystem.Rendering.SceneObject: keeps its meshes, placement and bounds; nothing drawn.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -7,7 +7,7 @@ using SynapseGaming.LightingSystem.Core;
 namespace SynapseGaming.LightingSystem.Rendering
 {
     /// <summary>
-    /// An object in the scene: a model (or none), its world transform, visibility, type,
+    /// An object in the scene: its world transform, visibility, type,
     /// renderable meshes and skin bones.
     /// </summary>
     public class SceneObject
