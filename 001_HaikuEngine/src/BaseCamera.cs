@@ -387,10 +387,10 @@ namespace Haiku.Engine
             if( behind )
             {
                 onScreen = false;
-                // Mirroring through the screen origin undoes the flip caused by a negative W, so
+                // Mirroring through the screen centre undoes the flip caused by a negative W, so
                 // the point lands on the side it really lies on.
-                screenPosition.X = -screenPosition.X;
-                screenPosition.Y = -screenPosition.Y;
+                screenPosition.X = screenWidth - screenPosition.X;
+                screenPosition.Y = screenHeight - screenPosition.Y;
             }
 
             Vector2 VectorFromScreenCenter = origin - screenPosition;

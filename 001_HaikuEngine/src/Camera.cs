@@ -330,11 +330,12 @@ namespace Haiku.Engine
             //Set up the projection matrix.
             projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(fov), width / height, 0.1f, 1000.0f);
 
-            // The listener follows the eye and the current view axes, including a view set
-            // externally in Debug mode.
+            // The listener follows the eye and the axes of the camera that the view is made from,
+            // including a view set externally in Debug mode.
+            Matrix eyeWorld = Matrix.Invert(view);
             ear.Position = eye;
-            ear.Up = view.Up;
-            ear.Forward = view.Forward;
+            ear.Up = eyeWorld.Up;
+            ear.Forward = eyeWorld.Forward;
         }
 
         #region Accessor Methods

@@ -399,6 +399,10 @@ namespace Haiku.Engine
             {
                 up = Vector3.Up;
                 target = objectPosition;
+                // The free-look angles are taken from the new view too, or the target would be
+                // put back along the old rotation below.
+                MatrixHelper.ToYawPitchRoll(Matrix.CreateWorld(Vector3.Zero, Vector3.Normalize(position - target), up),
+                    out viewRotation.X, out viewRotation.Y, out viewRotation.Z);
             }
 
             // Pressing the left stick resets the FOV.

@@ -133,11 +133,16 @@ namespace Haiku.Engine
         }
 
         /// <summary>
-        /// Replaces any earlier instance. The earlier one keeps its sign-in subscriptions, because
-        /// these are static events.
+        /// Replaces any earlier instance, whose sign-in subscriptions to the static events are
+        /// taken back first.
         /// </summary>
         public static void CreateInstance(PlayerIndex gamePadIndex)
         {
+            if (GamerManager.instance != null)
+            {
+                SignedInGamer.SignedIn -= GamerManager.instance.SignedInGamer_SignedIn;
+                SignedInGamer.SignedOut -= GamerManager.instance.SignedInGamer_SignedOut;
+            }
             GamerManager.instance = new GamerManager(gamePadIndex);
         }
 
@@ -175,8 +180,8 @@ namespace Haiku.Engine
 
             currentPlayer = 0;
 
-            // These static events stay hooked for the life of the process, so the handlers must
-            // tolerate any later reshaping of controlPairings.
+            // These static events stay hooked until CreateInstance replaces this instance, so the
+            // handlers must tolerate any later reshaping of controlPairings.
             SignedInGamer.SignedIn += new System.EventHandler<SignedInEventArgs>(SignedInGamer_SignedIn);
             SignedInGamer.SignedOut += new System.EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
         }

@@ -33,7 +33,7 @@ namespace Haiku.Engine
             }
             else
             {
-                yaw = (float)Math.Atan2(xaxis.Z, -xaxis.X);
+                yaw = (float)Math.Atan2(-xaxis.Z, xaxis.X);
                 pitch = (float)Math.Atan2(-zaxis.Y, length);
                 roll = 0.0f;
             }
@@ -64,6 +64,12 @@ namespace Haiku.Engine
             // result. For example, with perpendicular inputs and t = 0.5 the result lies at 45°
             // between them.
             Vector3 vec = (v1 - (v0 * dot));
+            // Opposite vectors leave no perpendicular part, so any axis at right angles to v0 is
+            // taken.
+            if (vec.LengthSquared() < 1e-6f)
+            {
+                vec = Vector3.Cross(v0, Math.Abs(v0.X) < 0.9f ? Vector3.Right : Vector3.Up);
+            }
 
             vec.Normalize();
 

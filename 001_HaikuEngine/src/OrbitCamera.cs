@@ -360,9 +360,9 @@ namespace Haiku.Engine
                                             this.orbitRadius.Y + this.orbitRadiusVariance.Y * (float)Math.Sin(timer / this.orbitRadiusVarianceTime.Y),
                                             this.orbitRadius.Z + this.orbitRadiusVariance.Z * (float)Math.Sin(timer / this.orbitRadiusVarianceTime.Z));
 
-            // One full turn takes orbitTime seconds. With orbitTime 60 and timer 15, the angle is
-            // π/2.
-            desiredPosition = Vector3.Transform(desiredPosition, Matrix.CreateFromAxisAngle(this.orbitAxis, timer / this.orbitTime * MathHelper.TwoPi));
+            // One full turn takes orbitTime seconds, in the orbit direction's sense about the axis.
+            // With orbitTime 60 and timer 15, the angle is π/2 counter-clockwise or -π/2 clockwise.
+            desiredPosition = Vector3.Transform(desiredPosition, Matrix.CreateFromAxisAngle(this.orbitAxis, timer / this.orbitTime * MathHelper.TwoPi * (int)this.orbitDirection));
 
             nextTarget = new Vector3(this.lookOffset.X + this.lookOffsetVariance.X * (float)Math.Sin(timer / this.lookOffsetVarianceTime.X),
                                         this.lookOffset.Y + this.lookOffsetVariance.Y * (float)Math.Sin(timer / this.lookOffsetVarianceTime.Y),

@@ -124,7 +124,9 @@ namespace Haiku.Engine
         {
             // Throws if no camera has been set on CameraManager, since CurrentCamera is used
             // without a null check.
-            Update(gameTime, CameraManager.Instance.CurrentCamera.Position, CameraManager.Instance.CurrentCamera.View.Up, CameraManager.Instance.CurrentCamera.View.Forward, CameraManager.Instance.CurrentCamera.Velocity);
+            // The listener takes the camera's own axes, from the inverse of its view.
+            Matrix cameraWorld = Matrix.Invert(CameraManager.Instance.CurrentCamera.View);
+            Update(gameTime, CameraManager.Instance.CurrentCamera.Position, cameraWorld.Up, cameraWorld.Forward, CameraManager.Instance.CurrentCamera.Velocity);
         }
 
         /// <summary>

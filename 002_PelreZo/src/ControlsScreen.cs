@@ -39,6 +39,11 @@ namespace PelreZo
 
             base.LoadContent();
         }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
         #endregion
 
         public override void Draw(GameTime gameTime)

@@ -76,6 +76,7 @@ namespace PelreZo
             exitMenuEntry.Selected += AcceptMenuEntrySelected;
 
             // Add entries to the menu.
+            this.MenuEntries.Add(sensitivityMenuEntry);
             this.MenuEntries.Add(invertYMenuEntry);
             this.MenuEntries.Add(autoCenterMenuEntry);
             this.MenuEntries.Add(musicMenuEntry);

@@ -155,6 +155,8 @@ namespace PelreZo
 
             SignedInGamer.SignedIn -= SignedInGamer_SignedIn;
             SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+
+            content.Unload();
         }
 
         #endregion

@@ -67,6 +67,11 @@ namespace PelreZo
             base.LoadContent();
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
 
         /// <summary>
         /// Left empty so a cancel press never exits the title screen.

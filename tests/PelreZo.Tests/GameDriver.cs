@@ -204,6 +204,15 @@ namespace PelreZo.Tests
         }
 
         /// <summary>
+        /// A game time for one update that the given seconds have passed in.
+        /// </summary>
+        public static GameTime Elapsed(double seconds)
+        {
+            return (GameTime)Activator.CreateInstance(typeof(GameTime), BindingFlags.Instance | BindingFlags.NonPublic,
+                null, new object[] { TimeSpan.FromSeconds(seconds), TimeSpan.Zero }, null);
+        }
+
+        /// <summary>
         /// A private field of the object or of one of its base classes.
         /// </summary>
         public static object Field(object owner, string name)

@@ -48,9 +48,11 @@ namespace PelreZo.Tests
                 OptionsMenuScreen options = driver.WaitFor<OptionsMenuScreen>();
                 driver.Press(Buttons.DPadRight);
                 driver.Press(Buttons.DPadDown);
+                driver.Press(Buttons.DPadRight);
+                driver.Press(Buttons.DPadDown);
                 driver.Press(Buttons.DPadDown);
                 driver.Press(Buttons.DPadRight);
-                Assert.Equal(new string[] { "Invert Y Axis: On", "Auto-Center: On", "Music Volume: High", "Sound FX Volume: Normal", "Save Changes" }, Texts(options));
+                Assert.Equal(new string[] { "Stick Sensitivity: High", "Invert Y Axis: On", "Auto-Center: On", "Music Volume: High", "Sound FX Volume: Normal", "Save Changes" }, Texts(options));
                 driver.Choose("Save Changes");
                 driver.WaitFor<HelpAndOptionsMenuScreen>();
             }
@@ -62,15 +64,16 @@ namespace PelreZo.Tests
                 driver.WaitFor<HelpAndOptionsMenuScreen>();
                 driver.Choose("Options");
                 OptionsMenuScreen options = driver.WaitFor<OptionsMenuScreen>();
-                Assert.Equal("Invert Y Axis: On", Texts(options)[0]);
-                Assert.Equal("Music Volume: High", Texts(options)[2]);
+                Assert.Equal("Stick Sensitivity: High", Texts(options)[0]);
+                Assert.Equal("Invert Y Axis: On", Texts(options)[1]);
+                Assert.Equal("Music Volume: High", Texts(options)[3]);
 
                 // Cancel restores what was stored, whatever was changed meanwhile.
                 driver.Press(Buttons.DPadRight);
                 driver.Press(Buttons.B);
                 driver.WaitFor<HelpAndOptionsMenuScreen>();
                 driver.Choose("Options");
-                Assert.Equal("Invert Y Axis: On", Texts(driver.WaitFor<OptionsMenuScreen>())[0]);
+                Assert.Equal("Stick Sensitivity: High", Texts(driver.WaitFor<OptionsMenuScreen>())[0]);
             }
         }
 

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Haiku.Engine;
 using Jitter.Dynamics;
+using Jitter.LinearMath;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -15,7 +15,8 @@ namespace PelreZo.Tests
 {
     /// <summary>
     /// Delivery Dash, Star Smash, the hot-seat multiplayer round and the scoreboards, unlocked and
-    /// played from the menus in Razor Tooth Cove; then the delivery bands they score by.
+    /// played from the menus in Razor Tooth Cove; then the delivery bands they score by and how long
+    /// a crate at rest stays in sight.
     /// </summary>
     public class ModeTests
     {
@@ -212,6 +213,48 @@ namespace PelreZo.Tests
             }
         }
 
+        [Fact]
+        public void ACrateThatThePhysicsPutsToSleepStaysInSightForSixSeconds()
+        {
+            RigidBody gliderBody = CollisionManager.Instance.CreateCubeRigidBody(1.0f);
+            RigidBody cameraBody = CollisionManager.Instance.CreateCubeRigidBody(1.0f);
+            RigidBody ground = CollisionManager.Instance.CreateCubeRigidBody(20.0f);
+            ground.IsStatic = true;
+            ground.Position = new JVector(0.0f, 100.0f, 0.0f);
+            Crate crate = new Crate(0, 0);
+            crate.LoadCollisionContent(gliderBody, cameraBody);
+            try
+            {
+                // Dropped onto the ground, where the physics engine puts it to sleep by itself.
+                Matrix drop = Matrix.CreateTranslation(new Vector3(0.0f, 113.0f, 0.0f));
+                crate.Attach(gliderBody, drop);
+                Assert.True(crate.Release(GameDriver.Elapsed(1.0 / 30.0), drop, Vector3.Zero));
+                int frames = 0;
+                while (crate.IsActive && frames++ < 600)
+                {
+                    CollisionManager.Instance.Update(1.0f / 30.0f);
+                }
+                Assert.False(crate.IsActive);
+                for (int i = 0; i < 5 * 30; i++)
+                {
+                    crate.Update(GameDriver.Elapsed(1.0 / 30.0), drop);
+                }
+                Assert.True(crate.Visible);
+                for (int i = 0; i < 2 * 30; i++)
+                {
+                    crate.Update(GameDriver.Elapsed(1.0 / 30.0), drop);
+                }
+                Assert.False(crate.Visible);
+            }
+            finally
+            {
+                crate.Unload();
+                CollisionManager.Instance.RemoveRigidBody(gliderBody);
+                CollisionManager.Instance.RemoveRigidBody(cameraBody);
+                CollisionManager.Instance.RemoveRigidBody(ground);
+            }
+        }
+
         static Platform NewPlatform()
         {
             return new Platform(Matrix.CreateScale(30.0f) * Matrix.CreateTranslation(new Vector3(100.0f, 200.0f, -50.0f)), 0, 0);
@@ -226,9 +269,7 @@ namespace PelreZo.Tests
             // Attach hangs the crate 0.5 below and 0.5 behind the given transform.
             crate.Attach(gliderBody, Matrix.CreateTranslation(new Vector3(100.0f + 30.0f * fractionOfRadius, 0.0f, -50.5f)));
             crate.OrientFlat(height);
-            GameTime time = (GameTime)Activator.CreateInstance(typeof(GameTime), BindingFlags.Instance | BindingFlags.NonPublic,
-                null, new object[] { TimeSpan.Zero, TimeSpan.Zero }, null);
-            return platform.CheckCrateDelivery(time, crate);
+            return platform.CheckCrateDelivery(GameDriver.Elapsed(0.0), crate);
         }
 
         /// <summary>

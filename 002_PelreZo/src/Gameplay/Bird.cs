@@ -208,7 +208,8 @@ namespace PelreZo.Gameplay
             this.transform.Translation += position; // Move to center of flight
 
             // Update velocity
-            velocity = this.transform.Forward * this.speed;
+            // The transform is scaled, so its forward axis is normalised first.
+            velocity = Vector3.Normalize(this.transform.Forward) * this.speed;
         }
     }
 }

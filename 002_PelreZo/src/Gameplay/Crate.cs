@@ -83,6 +83,9 @@ namespace PelreZo.Gameplay
                     // The handler is hooked up only on the inactive-to-active edge, so repeated
                     // sets to true never subscribe it twice.
                     CollisionManager.Instance.Collision.CollisionDetected += collisionDetectionHandler;
+                    // The countdown is full again for when the physics engine puts the body to
+                    // sleep by itself.
+                    inactiveTime = VISIBLE_AFTER_INACTIVE_FOR;
                 }
                 else if (!value && body.IsActive)
                 {

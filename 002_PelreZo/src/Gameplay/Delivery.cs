@@ -337,7 +337,7 @@ namespace PelreZo.Gameplay
             base.UpdateHUDInfo(updateInfo, camera, projection, screenWidth, screenHeight);
 
             updateInfo.challengeTargetsCleared = cratesDeliveredCount;
-            updateInfo.challengeTargetsTotal = platforms.Count;
+            updateInfo.challengeTargetsTotal = platforms == null ? 0 : platforms.Count;
 
             updateInfo.challengeScore = challengeScore;
             updateInfo.trueChallengeScore = challengeScore + ChallengeScoreBank;

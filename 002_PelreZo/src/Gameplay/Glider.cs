@@ -857,13 +857,11 @@ namespace PelreZo.Gameplay
                     planarPerpGliderBackward.Y = planarGliderBackward.X;
 
 
-                    // axes.X is set to MAX_INPUT_ROLL rather than 1, so with autocenter the target
-                    // roll becomes MAX_INPUT_ROLL squared, about 1.10 radians, which is beyond the
-                    // normal 60 degree roll limit.
+                    // Full stick toward the centre, so the target roll is the normal roll limit.
                     if (Vector2.Dot(planarPerpGliderBackward, planarPosition) > 0)                    
-                        axes.X = MAX_INPUT_ROLL;                    
+                        axes.X = 1;                    
                     else
-                        axes.X = -MAX_INPUT_ROLL;
+                        axes.X = -1;
 
                     // Pitch input is cancelled while the glider is being turned back from the
                     // edge.

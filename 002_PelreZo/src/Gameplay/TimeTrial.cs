@@ -77,7 +77,8 @@ namespace PelreZo.Gameplay
 						{
 							indexString = indexString.Substring(1);
 						}
-						index = Int32.Parse(indexString);
+						// A suffix from the next period on, as in "10.2", is not part of the index.
+						index = Int32.Parse(indexString.Split('.')[0]);
 					}
 
 					indexes.Add(index);

@@ -60,9 +60,9 @@ namespace PelreZo.Gameplay
 
         public Plane WaterPlane
         {
-            // The plane has normal Up and D = waterHeight; under the plane equation the surface
-            // lies at y = -waterHeight.
-            get { return new Plane(Vector3.Up, waterHeight); }
+            // The plane has normal Up and D = -waterHeight, so under the plane equation the
+            // surface lies at y = waterHeight.
+            get { return new Plane(Vector3.Up, -waterHeight); }
         }
 
         public LightRig LightRig
@@ -131,9 +131,9 @@ namespace PelreZo.Gameplay
                 cameraPosition.Z);
 
             // Rotation builds up every frame, about -0.02 degrees per update, tied to frame rate
-            // rather than gameTime. Because it is applied after the translation, the camera offset
-            // rotates as well.
-            skyWorld *= Matrix.CreateRotationY(MathHelper.ToRadians(-0.02f));
+            // rather than gameTime. It is applied before the translation, so the dome stays
+            // centred under the camera.
+            skyWorld = Matrix.CreateRotationY(MathHelper.ToRadians(-0.02f)) * skyWorld;
 
             sky.World = skyWorld;
         }

@@ -641,6 +641,7 @@ namespace PelreZo.Gameplay
             // Reset the sound ambience
             this.previousWaterDistance = MAX_AMBIENT_DISTANCE;
             this.previousTerrainDistance = MAX_AMBIENT_DISTANCE;
+            this.previousHighTerrainDistance = MAX_HIGH_AMBIENT_DISTANCE;
         }
 
         // Unload

@@ -105,7 +105,8 @@ internal class RingRush : TimedChallenge
             {
                 int tag = 0;
                 // checkpoint rings have a number (2 digit) attached to the name to indicate their tag
-                if (mesh.Name.Length >= 5)
+                // A name that ends at "Ring" has no number and keeps tag 0.
+                if (!mesh.Name.EndsWith("Ring"))
                 {
                     int ringIndex = mesh.Name.IndexOf("Ring");
                     string val = mesh.Name.Substring(ringIndex + 4); // find an integer part
@@ -113,7 +114,8 @@ internal class RingRush : TimedChallenge
                     {
                         val = val.Substring(1);
                     }
-                    tag = Int32.Parse(val);
+                    // A suffix from the next period on, as in "10.2", is not part of the tag.
+                    tag = Int32.Parse(val.Split('.')[0]);
                 }
 
                 tags.Add(tag);
@@ -127,7 +129,8 @@ internal class RingRush : TimedChallenge
             {
                 int tag = 0;
                 // bonus rings have a number attached to the name to indicate their tag
-                if (mesh.Name.Length >= 5)
+                // A name that ends at "Ring" has no number and keeps tag 0.
+                if (!mesh.Name.EndsWith("Ring"))
                 {
                     int ringIndex = mesh.Name.IndexOf("Ring");
                     string val = mesh.Name.Substring(ringIndex + 4); // find an integer part
@@ -135,7 +138,8 @@ internal class RingRush : TimedChallenge
                     {
                         val = val.Substring(1);
                     }
-                    tag = Int32.Parse(val);
+                    // A suffix from the next period on, as in "10.2", is not part of the tag.
+                    tag = Int32.Parse(val.Split('.')[0]);
                 }
 
                 tags.Add(tag);
@@ -199,14 +203,21 @@ internal class RingRush : TimedChallenge
             {
                 rings[0].CheckpointRing = true;
             }
+            else
+            {
+                // A lone checkpoint inside the course gets both a start and a finish added.
+                rings[0].CheckpointRing = true;
+                rings[rings.Count - 1].CheckpointRing = true;
+                checkpointCount = 3;
+            }
             
             // A single ring can only be one checkpoint; otherwise the added start or end ring
-            // makes two.
+            // makes two, and a start and a finish both added make three.
             if (rings.Count == 1)
             {
                 checkpointCount = 1;
             }
-            else
+            else if (checkpointCount == 1)
             {
                 checkpointCount = 2;
             }

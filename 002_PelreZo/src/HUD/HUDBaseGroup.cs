@@ -30,9 +30,11 @@ namespace PelreZo.HUD
             // Recalculate the position of this element relative to its parent 
             // (maybe the parent just changed?)
             StaticGlobalPosition = base.CalculateGlobalPosition();
-            // Then do it for all of its children...
-            foreach (HUDBase hudb in hudElements)
-                hudb.StaticGlobalPosition = hudb.CalculateGlobalPosition();
+            // Then do it for all of its children... A moving group is asked for its position by
+            // each child, so it only refreshes them while its own position is static.
+            if (StaticPosition)
+                foreach (HUDBase hudb in hudElements)
+                    hudb.StaticGlobalPosition = hudb.CalculateGlobalPosition();
 
             return StaticGlobalPosition;
         }

@@ -35,6 +35,11 @@ namespace PelreZo.HUD
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
+            if (!Visible)
+            {
+                return;
+            }
+
             // Draw an outline behind the text
             float delta = 1.5f;
             // Alpha squared makes the outline fade faster than the text; at alpha 0.5 the outline

@@ -144,9 +144,9 @@ namespace PelreZo.HUD
                 {
                     line1MaxWidth -= this.icon.Texture.Width;
                 }
-                // The title loses one character at a time until it fits; an empty title has zero
-                // width, so the loop stops before removing from an empty string.
-                while (this.title.Rect.Width > line1MaxWidth)
+                // The title loses one character at a time until it fits, or until it is empty when
+                // the limit is below zero.
+                while (this.title.Text.Length > 0 && this.title.Rect.Width > line1MaxWidth)
                 {
                     this.title.TextBuilder.Remove(this.title.Text.Length - 1, 1);
                     this.title.CalculateSize();

@@ -117,8 +117,9 @@ namespace DPSF.ParticleSystems
         // Updates the color of the particle based on its current lifetime
         public void UpdateColorBasedOnLifetime(DefaultPointSpriteParticle cParticle, float fElapsedTimeInSeconds)
         {
-            float exposure = 1.0f;
             float elapsed = cParticle.NormalizedElapsedTime;
+            // Fades in from the transparent start colour over the first half, then out again.
+            float exposure = elapsed * 2.0f;
 
             if (elapsed > 0.5)
             {
