@@ -146,7 +146,7 @@ namespace PelreZo.HUD
                 }
                 // The title loses one character at a time until it fits, or until it is empty when
                 // the limit is below zero.
-                while (this.title.Text.Length > 0 && this.title.Rect.Width > line1MaxWidth)
+                while (this.title.TextBuilder.Length > 0 && this.title.Rect.Width > line1MaxWidth)
                 {
                     this.title.TextBuilder.Remove(this.title.Text.Length - 1, 1);
                     this.title.CalculateSize();
