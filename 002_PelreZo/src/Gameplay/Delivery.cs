@@ -495,11 +495,11 @@ namespace PelreZo.Gameplay
                     checkCrate.IsActive = false;
 
                     // Sound tiers follow the minimum scores of Platform's areas.
-                    if (totalScore >= 3000)
+                    if (totalScore >= Platform.FIRST_AREA_MIN_SCORE)
                         SoundManager.Instance.PlayCue("PerfectDelivery");
-                    else if (totalScore >= 1500)
+                    else if (totalScore >= Platform.SECOND_AREA_MIN_SCORE)
                         SoundManager.Instance.PlayCue("GoodDelivery");
-                    else if (totalScore >= 750)
+                    else if (totalScore >= Platform.THIRD_AREA_MIN_SCORE)
                         SoundManager.Instance.PlayCue("DecentDelivery");
                     else
                         SoundManager.Instance.PlayCue("ADelivery");
