@@ -297,9 +297,8 @@ namespace PelreZo.Gameplay
                 }
                 else if (areaPortion <= SECOND_AREA_RADIUS_PORTION)
                 {
-                    // This divides by PILLAR_RADIUS, 0.15, which equals the 0.31 minus 0.16 width
-                    // of the ring.
-                    float t = (areaPortion - FIRST_AREA_RADIUS_PORTION) / PILLAR_RADIUS;
+                    // This divides by 0.15, the 0.31 minus 0.16 width of the ring.
+                    float t = (areaPortion - FIRST_AREA_RADIUS_PORTION) / 0.15f;
                     return (int)MathHelper.Lerp(SECOND_AREA_MAX_SCORE, SECOND_AREA_MIN_SCORE, t);
                 }
                 else if (areaPortion <= THIRD_AREA_RADIUS_PORTION)
