@@ -247,13 +247,11 @@ namespace PelreZo.Gameplay
 
             if (t < 0)
             {
-                Vector3 temp = a - p;
-                return temp.LengthSquared();
+                return (a - p).LengthSquared();
             }
             else if (t > d)
             {
-                Vector3 temp = b - p;
-                return temp.LengthSquared();
+                return (b - p).LengthSquared();
             }
 
             v *= t;
