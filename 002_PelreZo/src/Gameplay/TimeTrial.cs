@@ -228,10 +228,9 @@ namespace PelreZo.Gameplay
 			{
 				//ring is cleared
 				//hide ring
-				Matrix temp = Matrix.CreateScale(0.0f);
 				// A zero scale hides the passed ring without removing its instance, so Reset can
 				// bring it back.
-				InstanceManager.Instance.ContainerList[ring.InstanceContainerIndex].transforms[ring.InstanceIndex] = temp;
+				InstanceManager.Instance.ContainerList[ring.InstanceContainerIndex].transforms[ring.InstanceIndex] = Matrix.CreateScale(0.0f);
 
 				AddScoreToBank(POINTS_PER_RING);
 
