@@ -212,13 +212,13 @@ namespace PelreZo.Gameplay
 			Vector3 endPoint = gliderTransform.Translation;
 			// This is the movement this frame; it is pushed 18 units further along the flight
 			// direction so a fast glider cannot skip past a ring between two frames.
-			Vector3 previousPoint = endPoint - previousGliderPosition;
+			Vector3 delta = endPoint - previousGliderPosition;
 			//extrapolate end point a little so that contact spreads out for fast moving objects
-			if (previousPoint.LengthSquared() > float.Epsilon)
+			if (delta.LengthSquared() > float.Epsilon)
 			{
-				previousPoint.Normalize();
-				previousPoint *= 18.0f;
-				endPoint += previousPoint;
+				delta.Normalize();
+				delta *= 18.0f;
+				endPoint += delta;
 			}
 
 			Ring ring = rings[currentRing];
