@@ -275,15 +275,15 @@ namespace PelreZo.Gameplay
             bool beginningClockAnimation = false;
 
             // Stretch yeah
-            Vector3 previousGliderPosZ = gliderTransform.Translation;
-            Vector3 delta = previousGliderPosZ - previousGliderPosition;
+            Vector3 endPoint = gliderTransform.Translation;
+            Vector3 delta = endPoint - previousGliderPosition;
             // Skips normalizing when the glider has not moved, which would otherwise divide by
             // zero.
             if (delta.LengthSquared() > float.Epsilon)
             {
                 delta.Normalize();
                 delta = delta * 16.0f;
-                previousGliderPosZ = previousGliderPosZ + delta;
+                endPoint = endPoint + delta;
             }
 
             // Update collectable stars
@@ -303,7 +303,7 @@ namespace PelreZo.Gameplay
 
                     // Allows at most one star per frame; any other star passed in the same frame
                     // can be collected on a later frame.
-                    if (!beginningStarAnimation && s.Passed(previousGliderPosition, previousGliderPosZ))
+                    if (!beginningStarAnimation && s.Passed(previousGliderPosition, endPoint))
                     {
                         SoundManager.Instance.PlayCue("StarCollected");
                         // Collapses the instance to zero scale to hide it, since the slot stays in
@@ -336,7 +336,7 @@ namespace PelreZo.Gameplay
 
                     // Clocks have their own one-per-frame flag, so a star and a clock can both be
                     // collected in the same frame.
-                    if (!beginningClockAnimation && s.Passed(previousGliderPosition, previousGliderPosZ))
+                    if (!beginningClockAnimation && s.Passed(previousGliderPosition, endPoint))
                     {
                         SoundManager.Instance.PlayCue("StarCollected");
                         InstanceManager.Instance.ContainerList[s.InstanceContainerIndex].transforms[s.InstanceIndex] = Matrix.CreateScale(0.0f);
