@@ -91,14 +91,14 @@ namespace PelreZo.HUD
 
             background = new HUDPanelBackground();
             background.SetArea(new Rectangle(
-                              (int)(HUDManager.Instance.Graphics.Viewport.Width) / 2 - (width / 2),
-                     (int)(HUDManager.Instance.Graphics.Viewport.Height) / 2 - (260 / 2) + 20,
+                              HUDManager.Instance.Graphics.Viewport.Width / 2 - (width / 2),
+                     HUDManager.Instance.Graphics.Viewport.Height / 2 - (260 / 2) + 20,
                               width,
                               260));
             AddElement(background);
 
             title = new HUDHeadingText("Results");
-            title.SetArea(new Rectangle((int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+            title.SetArea(new Rectangle(HUDManager.Instance.Graphics.Viewport.Width / 2,
                             background.Rect.Y,
                             50, 50));
             title.HAlign = HAlignment.Centered;
@@ -129,7 +129,7 @@ namespace PelreZo.HUD
                 nameTitle.Color = new Color(255, 222, 0);
                 nameTitle.SetArea(new Rectangle((int)(nameX),
                                 background.Rect.Y + 15,
-                                (int)HUDManager.Instance.Graphics.Viewport.Width, (int)HUDManager.Instance.Graphics.Viewport.Height));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(nameTitle);
                 scoreTitle = new HUDTitleText("Score");
                 scoreTitle.HAlign = HAlignment.Right;
@@ -137,7 +137,7 @@ namespace PelreZo.HUD
                 scoreTitle.Color = new Color(255, 222, 0);
                 scoreTitle.SetArea(new Rectangle((int)(scoreX),
                                 background.Rect.Y + 15,
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(scoreTitle);
                 bonusTitle = new HUDTitleText("Bonus");
                 bonusTitle.HAlign = HAlignment.Right;
@@ -145,7 +145,7 @@ namespace PelreZo.HUD
                 bonusTitle.Color = new Color(255, 222, 0);
                 bonusTitle.SetArea(new Rectangle((int)(bonusX),
                                 background.Rect.Y + 15,
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(bonusTitle);
                 totalTitle = new HUDTitleText("Total");
                 totalTitle.HAlign = HAlignment.Right;
@@ -153,7 +153,7 @@ namespace PelreZo.HUD
                 totalTitle.Color = new Color(255, 222, 0);
                 totalTitle.SetArea(new Rectangle((int)(totalX),
                                 background.Rect.Y + 15,
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(totalTitle);
             }
 
@@ -169,28 +169,28 @@ namespace PelreZo.HUD
                 completionNames[i].HAlign = HAlignment.Left;
                 completionNames[i].SetArea(new Rectangle((int)(nameX),
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(completionNames[i]);
                 challengeScores[i] = new HUDTitleText("31500");
                 challengeScores[i].Visible = false;
                 challengeScores[i].HAlign = HAlignment.Right;
                 challengeScores[i].SetArea(new Rectangle((int)(scoreX),
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(challengeScores[i]);
                 bonusScores[i] = new HUDTitleText("1000");
                 bonusScores[i].Visible = false;
                 bonusScores[i].HAlign = HAlignment.Right;
                 bonusScores[i].SetArea(new Rectangle((int)(bonusX),
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(bonusScores[i]);
                 totalScores[i] = new HUDTitleText("32500");
                 totalScores[i].Visible = false;
                 totalScores[i].HAlign = HAlignment.Right;
                 totalScores[i].SetArea(new Rectangle((int)(totalX),
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(totalScores[i]);
             }
 
@@ -250,7 +250,7 @@ namespace PelreZo.HUD
 
             // The previous-best panel starts just right of screen centre, mirroring the this-run
             // panel that is inset from the left of the background.
-            runX = (int)HUDManager.Instance.Graphics.Viewport.Width / 2;
+            runX = HUDManager.Instance.Graphics.Viewport.Width / 2;
 
             runX += RUN_BORDER_EDGE / 2;
 
@@ -312,9 +312,9 @@ namespace PelreZo.HUD
             {
                 Vector2 messageSize;
                 messageSize = summaryMessage.Font.MeasureString("WWWWWWWWWWWWWWWW, WWWWWWWWWWWWWWWW, WWWWWWWWWWWWWWWW and WWWWWWWWWWWWWWWW tied");
-                summaryMessage.SetArea(new Rectangle((int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                summaryMessage.SetArea(new Rectangle(HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + 15 + (int)(4 * textSize.Y + 10),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 summaryMessage.Visible = false;
                 AddElement(summaryMessage);
 
@@ -323,9 +323,9 @@ namespace PelreZo.HUD
                 retryMessage.VAlign = VAlignment.Top;
                 retryMessage.Color = new Color(90, 160, 230);
                 messageSize = retryMessage.Font.MeasureString("Restart");
-                retryMessage.SetArea(new Rectangle((int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                retryMessage.SetArea(new Rectangle(HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + background.Rect.Height + (int)(ROW_MARGIN / 2.0f),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 // The centred position is stored before Show shifts the prompt right; Show always
                 // offsets from this stored value.
                 retryMessagePosition = retryMessage.StaticGlobalPosition;
@@ -336,9 +336,9 @@ namespace PelreZo.HUD
                 nextPlayerMessage.VAlign = VAlignment.Top;
                 nextPlayerMessage.Color = new Color(90, 160, 230);
                 messageSize = nextPlayerMessage.Font.MeasureString("WWWWWWWWWWWWWWWW Start");
-                nextPlayerMessage.SetArea(new Rectangle((int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                nextPlayerMessage.SetArea(new Rectangle(HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + background.Rect.Height + (int)(ROW_MARGIN / 2.0f),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 nextPlayerMessagePosition = nextPlayerMessage.StaticGlobalPosition;
                 AddElement(nextPlayerMessage);
 
@@ -349,15 +349,15 @@ namespace PelreZo.HUD
                 messageSize = continueMessage.Font.MeasureString("Return to Menu");
                 // Return to Menu sits one text line below Restart and the next-player prompt,
                 // which share the row just under the background.
-                continueMessage.SetArea(new Rectangle((int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                continueMessage.SetArea(new Rectangle(HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + background.Rect.Height + ROW_MARGIN + (int)(messageSize.Y),
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width), (int)(HUDManager.Instance.Graphics.Viewport.Height)));
+                                HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 continueMessagePosition = continueMessage.StaticGlobalPosition;
                 AddElement(continueMessage);
 
                 buttonA = new HUDBaseGraphic(buttonAImage);
                 buttonA.SetArea(new Rectangle(
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                                HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + background.Rect.Height + ROW_MARGIN + (int)(messageSize.Y),
                                 BUTTON_WIDTH,BUTTON_HEIGHT));
                 buttonA.Visible = false;
@@ -366,7 +366,7 @@ namespace PelreZo.HUD
 
                 buttonX = new HUDBaseGraphic(buttonXImage);
                 buttonX.SetArea(new Rectangle(
-                                (int)(HUDManager.Instance.Graphics.Viewport.Width) / 2,
+                                HUDManager.Instance.Graphics.Viewport.Width / 2,
                                 background.Rect.Y + background.Rect.Height + (int)(ROW_MARGIN / 2.0f),
                                 BUTTON_WIDTH, BUTTON_HEIGHT));
                 buttonX.Visible = false;
@@ -377,7 +377,7 @@ namespace PelreZo.HUD
             HAlign = HAlignment.Left;
             VAlign = VAlignment.Top;
 
-            SetArea(new Rectangle(0, 0, (int)HUDManager.Instance.Graphics.Viewport.Width, (int)HUDManager.Instance.Graphics.Viewport.Height));
+            SetArea(new Rectangle(0, 0, HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
 
             // Starts with no previous player, leader or best score, so the first result does not
             // compare against stale values.
