@@ -127,7 +127,7 @@ namespace PelreZo.HUD
                 nameTitle.HAlign = HAlignment.Left;
                 nameTitle.VAlign = VAlignment.Top;
                 nameTitle.Color = new Color(255, 222, 0);
-                nameTitle.SetArea(new Rectangle((int)(nameX),
+                nameTitle.SetArea(new Rectangle(nameX,
                                 background.Rect.Y + 15,
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(nameTitle);
@@ -135,7 +135,7 @@ namespace PelreZo.HUD
                 scoreTitle.HAlign = HAlignment.Right;
                 scoreTitle.VAlign = VAlignment.Top;
                 scoreTitle.Color = new Color(255, 222, 0);
-                scoreTitle.SetArea(new Rectangle((int)(scoreX),
+                scoreTitle.SetArea(new Rectangle(scoreX,
                                 background.Rect.Y + 15,
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(scoreTitle);
@@ -143,7 +143,7 @@ namespace PelreZo.HUD
                 bonusTitle.HAlign = HAlignment.Right;
                 bonusTitle.VAlign = VAlignment.Top;
                 bonusTitle.Color = new Color(255, 222, 0);
-                bonusTitle.SetArea(new Rectangle((int)(bonusX),
+                bonusTitle.SetArea(new Rectangle(bonusX,
                                 background.Rect.Y + 15,
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(bonusTitle);
@@ -151,7 +151,7 @@ namespace PelreZo.HUD
                 totalTitle.HAlign = HAlignment.Right;
                 totalTitle.VAlign = VAlignment.Top;
                 totalTitle.Color = new Color(255, 222, 0);
-                totalTitle.SetArea(new Rectangle((int)(totalX),
+                totalTitle.SetArea(new Rectangle(totalX,
                                 background.Rect.Y + 15,
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(totalTitle);
@@ -167,28 +167,28 @@ namespace PelreZo.HUD
                 completionNames[i] = new HUDTitleText("Player " + (i + 1));
                 completionNames[i].Visible = false;
                 completionNames[i].HAlign = HAlignment.Left;
-                completionNames[i].SetArea(new Rectangle((int)(nameX),
+                completionNames[i].SetArea(new Rectangle(nameX,
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(completionNames[i]);
                 challengeScores[i] = new HUDTitleText("31500");
                 challengeScores[i].Visible = false;
                 challengeScores[i].HAlign = HAlignment.Right;
-                challengeScores[i].SetArea(new Rectangle((int)(scoreX),
+                challengeScores[i].SetArea(new Rectangle(scoreX,
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(challengeScores[i]);
                 bonusScores[i] = new HUDTitleText("1000");
                 bonusScores[i].Visible = false;
                 bonusScores[i].HAlign = HAlignment.Right;
-                bonusScores[i].SetArea(new Rectangle((int)(bonusX),
+                bonusScores[i].SetArea(new Rectangle(bonusX,
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(bonusScores[i]);
                 totalScores[i] = new HUDTitleText("32500");
                 totalScores[i].Visible = false;
                 totalScores[i].HAlign = HAlignment.Right;
-                totalScores[i].SetArea(new Rectangle((int)(totalX),
+                totalScores[i].SetArea(new Rectangle(totalX,
                                 background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(totalScores[i]);
@@ -223,7 +223,7 @@ namespace PelreZo.HUD
             thisRunMedal = new HUDBaseGraphic();
             thisRunMedal.SetArea(new Rectangle(
                                  runX + RUN_BORDER,
-                                 runY + (int)(thisRunTitle.Rect.Height + (RUN_VERTICAL_BORDER - 2)),
+                                 runY + (thisRunTitle.Rect.Height + (RUN_VERTICAL_BORDER - 2)),
                                  MEDAL_WIDTH, MEDAL_HEIGHT));
             thisRunMedal.Visible = false;
             AddElement(thisRunMedal);
@@ -277,7 +277,7 @@ namespace PelreZo.HUD
             previousBestMedal = new HUDBaseGraphic();
             previousBestMedal.SetArea(new Rectangle(
                                       runX + RUN_BORDER,
-                                      runY + (int)(previousBestTitle.Rect.Height + (RUN_VERTICAL_BORDER - 2)),
+                                      runY + (previousBestTitle.Rect.Height + (RUN_VERTICAL_BORDER - 2)),
                                       MEDAL_WIDTH, MEDAL_HEIGHT));
             previousBestMedal.Visible = false;
             AddElement(previousBestMedal);
