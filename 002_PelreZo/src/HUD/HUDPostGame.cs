@@ -168,28 +168,28 @@ namespace PelreZo.HUD
                 completionNames[i].Visible = false;
                 completionNames[i].HAlign = HAlignment.Left;
                 completionNames[i].SetArea(new Rectangle(nameX,
-                                background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
+                                background.Rect.Y + 15 + (int)((i + 1) * (textSize.Y - 10)),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(completionNames[i]);
                 challengeScores[i] = new HUDTitleText("31500");
                 challengeScores[i].Visible = false;
                 challengeScores[i].HAlign = HAlignment.Right;
                 challengeScores[i].SetArea(new Rectangle(scoreX,
-                                background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
+                                background.Rect.Y + 15 + (int)((i + 1) * (textSize.Y - 10)),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(challengeScores[i]);
                 bonusScores[i] = new HUDTitleText("1000");
                 bonusScores[i].Visible = false;
                 bonusScores[i].HAlign = HAlignment.Right;
                 bonusScores[i].SetArea(new Rectangle(bonusX,
-                                background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
+                                background.Rect.Y + 15 + (int)((i + 1) * (textSize.Y - 10)),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(bonusScores[i]);
                 totalScores[i] = new HUDTitleText("32500");
                 totalScores[i].Visible = false;
                 totalScores[i].HAlign = HAlignment.Right;
                 totalScores[i].SetArea(new Rectangle(totalX,
-                                background.Rect.Y + 15 + (int)(((i + 1) * (textSize.Y - 10))),
+                                background.Rect.Y + 15 + (int)((i + 1) * (textSize.Y - 10)),
                                 HUDManager.Instance.Graphics.Viewport.Width, HUDManager.Instance.Graphics.Viewport.Height));
                 AddElement(totalScores[i]);
             }
