@@ -19,8 +19,8 @@ namespace PelreZo.HUD
         /// before any HUDCompass is created. Otherwise the graphics get null textures and do not
         /// draw.
         /// </summary>
-        static Texture2D[] compassArrowTexture = new Texture2D[2];
-        static Texture2D[] compassBoxTexture = new Texture2D[2];
+        static Texture2D[] compassArrowTexture = new Texture2D[MAX_TARGETS];
+        static Texture2D[] compassBoxTexture = new Texture2D[MAX_TARGETS];
 
         static Texture2D compassRingTexture;
         HUDBaseGraphic compassRing;
