@@ -265,10 +265,10 @@ namespace PelreZo.HUD
 
                     // An angle of 0 points up. Positive angles turn clockwise, because y is
                     // subtracted in screen space, which grows downward.
-                    double x = Math.Sin((double)(angle));
-                    double y = Math.Cos((double)(angle));
+                    double x = Math.Sin(angle);
+                    double y = Math.Cos(angle);
 
-                    compassArrows[i].Rotation = (float)angle;
+                    compassArrows[i].Rotation = angle;
                     // The arrows sit just inside the ring edge, inset by 1/60 of its size. The
                     // distance labels sit 40 pixels further in.
                     compassArrows[i].SetArea(new Rectangle(area.Width / 2 + (int)(x * ((area.Width - (area.Width / 60)) / 2)),
