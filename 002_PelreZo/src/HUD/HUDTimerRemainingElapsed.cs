@@ -104,7 +104,7 @@ namespace PelreZo.HUD
             HAlign = HUDBase.HAlignment.Left;
             VAlign = HUDBase.VAlignment.Top;
             SetWidth(160);
-            SetPosition((int)HUDManager.Instance.SafeZone.Left, (int)HUDManager.Instance.SafeZone.Top);
+            SetPosition(HUDManager.Instance.SafeZone.Left, HUDManager.Instance.SafeZone.Top);
         }
         #endregion
 
