@@ -46,7 +46,7 @@ namespace PelreZo.HUD
 
             // Squaring Alpha makes the outline fade out faster than the text: at Alpha 0.5 the
             // outline alpha is 63.
-            Color blackColor = new Color(Color.Black, (byte)((float)255 * Alpha * Alpha));
+            Color blackColor = new Color(Color.Black, (byte)(255 * Alpha * Alpha));
             
             Vector2 pos = GetGlobalPosition();
             // Only the scaled overload takes fontOrigin, so the unscaled path draws from the
