@@ -147,8 +147,7 @@ namespace PelreZo.HUD
             IntegerToDigits(minutesDigits, minutes, activeColor, activeAlpha);
 
             // Seconds
-            float timeSeconds = (updateInfo.timeRemaining % 60.0f);
-            int seconds = (int)timeSeconds;
+            int seconds = (int)(updateInfo.timeRemaining % 60.0f);
 
             // With minutes showing, pad single-digit seconds with a leading zero
             if (seconds < 10 && minutes > 0)
