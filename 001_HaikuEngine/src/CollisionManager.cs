@@ -453,7 +453,7 @@ namespace Haiku.Engine
                 return source;
 
             // destination
-            float[] heights = new float[(int)(w * h)];
+            float[] heights = new float[w * h];
             for (int i = 0; i < w * h; i++)
             {
                 heights[i] = defaultValue;
