@@ -944,8 +944,7 @@ namespace Haiku.Engine
         {
             // Absolute bone transforms put each mesh in model space before worldScale is applied
             // on top.
-            Matrix[] transforms = new Matrix[((ReadOnlyCollection<ModelBone>)
-                                model.Bones).Count];
+            Matrix[] transforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(transforms);
 
             foreach (ModelMesh mesh in model.Meshes)
