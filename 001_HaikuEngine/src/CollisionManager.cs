@@ -716,7 +716,7 @@ namespace Haiku.Engine
 
                     // The radius uses the larger horizontal scale, so a non-uniformly scaled
                     // instance gets a round collider that covers its wider side.
-                    ConeShape ground = new ConeShape(
+                    ConeShape crown = new ConeShape(
                         CONE_TREE_COLLISION_HEIGHT_MULT * scale.Y,
                         CONE_TREE_COLLISION_RADIUS_MULT * Math.Max(scale.X, scale.Z));
 
@@ -725,7 +725,7 @@ namespace Haiku.Engine
                         CONE_TREE_COLLISION_TRUNK_RADIUS * Math.Max(scale.X, scale.Z));
 
                     CompoundShape ti = new CompoundShape(new CompoundShape.TransformedShape[]{
-                        new CompoundShape.TransformedShape(ground, JMatrix.Identity,
+                        new CompoundShape.TransformedShape(crown, JMatrix.Identity,
                             JVector.Zero),
                         new CompoundShape.TransformedShape(trunk, JMatrix.Identity,
                             new JVector(0, CONE_TREE_COLLISION_TRUNK_VERTICAL_OFFSET * scale.Y, 0)),
