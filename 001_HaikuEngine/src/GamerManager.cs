@@ -38,7 +38,7 @@ namespace Haiku.Engine
         /// Backing delegate for CurrentPlayerChanged. It is invoked directly when the current
         /// player is set or the current player's sign-in changes.
         /// </summary>
-        private CurrentPlayerChanged p;
+        private CurrentPlayerChanged currentPlayerChanged;
         private PlayerControllerPairing[] controlPairings;
         private int currentPlayer;
 
@@ -46,12 +46,12 @@ namespace Haiku.Engine
         {
             add
             {
-                p += value;
+                currentPlayerChanged += value;
             }
 
             remove
             {
-                p -= value;
+                currentPlayerChanged -= value;
             }
         }
 
@@ -75,9 +75,9 @@ namespace Haiku.Engine
                 // Subscribers are notified on every assignment, even when the value is unchanged.
                 currentPlayer = value;
 
-                if (p != null)
+                if (currentPlayerChanged != null)
                 {
-                    p(currentPlayer);
+                    currentPlayerChanged(currentPlayer);
                 }
             }
         }
@@ -326,9 +326,9 @@ namespace Haiku.Engine
                     // silently.
                     if (i == currentPlayer)
                     {
-                        if (p != null)
+                        if (currentPlayerChanged != null)
                         {
-                            p(currentPlayer);
+                            currentPlayerChanged(currentPlayer);
                         }
 
                         return;
@@ -355,9 +355,9 @@ namespace Haiku.Engine
 
                     if (i == currentPlayer)
                     {
-                        if (p != null)
+                        if (currentPlayerChanged != null)
                         {
-                            p(currentPlayer);
+                            currentPlayerChanged(currentPlayer);
                         }
 
                         return;
