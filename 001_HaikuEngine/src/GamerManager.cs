@@ -1,6 +1,5 @@
 namespace Haiku.Engine
 {
-    using System.Collections.ObjectModel;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.GamerServices;
 
@@ -159,8 +158,7 @@ namespace Haiku.Engine
 
             for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
             {
-                ReadOnlyCollection<SignedInGamer> s = Gamer.SignedInGamers;
-                SignedInGamer sig = s[i];
+                SignedInGamer sig = Gamer.SignedInGamers[i];
 
                 if (sig.PlayerIndex == gamePadIndex)
                 {
@@ -197,8 +195,7 @@ namespace Haiku.Engine
 
             for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
             {
-                ReadOnlyCollection<SignedInGamer> s = Gamer.SignedInGamers;
-                SignedInGamer sig = s[i];
+                SignedInGamer sig = Gamer.SignedInGamers[i];
 
                 if (sig.PlayerIndex == controllerIndex)
                 {
@@ -268,8 +265,7 @@ namespace Haiku.Engine
 
             for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
             {
-                ReadOnlyCollection<SignedInGamer> s = Gamer.SignedInGamers;
-                SignedInGamer sig = s[i];
+                SignedInGamer sig = Gamer.SignedInGamers[i];
 
                 if (sig.PlayerIndex == controllerIndex)
                 {
@@ -289,8 +285,7 @@ namespace Haiku.Engine
             {
                 for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
                 {
-                    ReadOnlyCollection<SignedInGamer> s = Gamer.SignedInGamers;
-                    SignedInGamer sig = s[i];
+                    SignedInGamer sig = Gamer.SignedInGamers[i];
 
                     if (sig.PlayerIndex == controlPairings[playerNumber].controllerIndex)
                     {
