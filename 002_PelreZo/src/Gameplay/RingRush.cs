@@ -154,10 +154,10 @@ internal class RingRush : TimedChallenge
             for (int j = 0; j < InstanceManager.Instance.ContainerList[i].InstanceCount; ++j)
             {
                 Matrix transform = InstanceManager.Instance.ContainerList[i].transforms[j];
-                Vector3 pos;
-                Quaternion rot;
                 Vector3 scale;
-                transform.Decompose(out pos, out rot, out scale);
+                Quaternion rot;
+                Vector3 pos;
+                transform.Decompose(out scale, out rot, out pos);
 
                 // model front is pointing in the -z direction
                 Plane plane = new Plane(Vector3.Transform(new Vector3(1.0f, 0.0f, 0.0f), transform),
@@ -169,7 +169,7 @@ internal class RingRush : TimedChallenge
 	            // The first checkpointCount instances added after ringContainerStartIndex are the
 	            // checkpoint rings, so the running index marks them; tags must be collected in the
 	            // same mesh order as the instances for tags[index] to line up.
-	            rings.Add(new Ring(transform, plane, pos.X, tags[index], checkpoint, i, j));
+	            rings.Add(new Ring(transform, plane, scale.X, tags[index], checkpoint, i, j));
                 index ++;
             }
         }
