@@ -95,7 +95,7 @@ internal class RingRush : TimedChallenge
 	//--------------------------------------------------------------------------------------------
 	public override void LoadContent(ContentManager content)
 	{
-		List<int> tags = new List<int>(checkpointCount + bonusRingCount);;
+		List<int> tags = new List<int>(checkpointCount + bonusRingCount);
 		Model gameRingModels = content.Load<Model>(gameItemsPath);
 
         for (int i = 0; i < gameRingModels.Meshes.Count; ++i)
