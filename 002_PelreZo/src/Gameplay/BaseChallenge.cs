@@ -312,7 +312,7 @@ namespace PelreZo.Gameplay
                     {
                         // The transfer is rounded down to whole points, at least 1 per frame so a
                         // low rate still drains; for example 500 per second at 1/60 s gives 8.
-                        int tempScore = (int)((float)this.scoreBankedPerSecond * (float)gameTime.ElapsedGameTime.TotalSeconds);
+                        int tempScore = (int)(this.scoreBankedPerSecond * (float)gameTime.ElapsedGameTime.TotalSeconds);
                         tempScore = System.Math.Max(tempScore, 1);
 
                         // add the last remaining points (if any) to the score
