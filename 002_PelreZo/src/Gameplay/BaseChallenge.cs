@@ -451,17 +451,17 @@ namespace PelreZo.Gameplay
                 this.updateInfo.multiPlayerNames[i] = GamerManager.Instance.NameFromPlayer(i);
             }
 
-            string challengeName = null;
+            string shortEventName = null;
             // The short name is looked up only when the challenge is listed; the world name is
             // assumed to be listed whenever it is, and a null name is passed on otherwise.
             if (ChallengeManager.Instance.ShortChallengeNameList.ContainsKey(this.challengeName))
             {
-                challengeName = ChallengeManager.Instance.ShortChallengeNameList[this.challengeName]
+                shortEventName = ChallengeManager.Instance.ShortChallengeNameList[this.challengeName]
                     + WorldManager.Instance.ShortWorldNameList[this.worldName];
             }
 
             this.updateInfo.drawHUD = true;
-            this.hudPostGame.Show(this.updateInfo, challengeName);
+            this.hudPostGame.Show(this.updateInfo, shortEventName);
             // The board is added again on every entry and removed on exit, so entering the same
             // state twice in a row leaves it in the list twice.
             HUDManager.Instance.AddElement(this.hudPostGame);
@@ -480,15 +480,15 @@ namespace PelreZo.Gameplay
                 this.updateInfo.multiPlayerNames[i] = GamerManager.Instance.NameFromPlayer(i);
             }
 
-            string challengeName = null;
+            string shortEventName = null;
             if (ChallengeManager.Instance.ShortChallengeNameList.ContainsKey(this.challengeName))
             {
-                challengeName = ChallengeManager.Instance.ShortChallengeNameList[this.challengeName]
+                shortEventName = ChallengeManager.Instance.ShortChallengeNameList[this.challengeName]
                     + WorldManager.Instance.ShortWorldNameList[this.worldName];
             }
 
             this.updateInfo.drawHUD = true;
-            this.hudPostGame.Show(this.updateInfo, challengeName);
+            this.hudPostGame.Show(this.updateInfo, shortEventName);
             HUDManager.Instance.AddElement(this.hudPostGame);
         }
         protected virtual void OnExitCompleted()
