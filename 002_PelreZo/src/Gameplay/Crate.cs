@@ -353,8 +353,7 @@ namespace PelreZo.Gameplay
             if (hitPlatform)
             {
                 // dampen velocity
-                JVector linearVelocity = body.LinearVelocity;
-                if (linearVelocity.LengthSquared() > 9.0f)
+                if (body.LinearVelocity.LengthSquared() > 9.0f)
                 {
                     // After the platform is hit, speeds above 3 lose 2.5% per frame, so the
                     // damping depends on frame rate.
