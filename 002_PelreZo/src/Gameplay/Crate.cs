@@ -357,11 +357,11 @@ namespace PelreZo.Gameplay
                 {
                     // After the platform is hit, speeds above 3 lose 2.5% per frame, so the
                     // damping depends on frame rate.
-                    body.LinearVelocity *= ((1.0f - 0.025f));
+                    body.LinearVelocity *= (1.0f - 0.025f);
                 }
                 if (body.AngularVelocity.LengthSquared() > 9.0f)
                 {
-                    body.AngularVelocity *= ((1.0f - 0.025f));
+                    body.AngularVelocity *= (1.0f - 0.025f);
                 }
 
                 // Once scale has been brought to zero or below, the crate is taken out of the
