@@ -417,7 +417,7 @@ namespace PelreZo.Gameplay
             }
 
             // Create the terrain collision together with the prop collisions of the matching kind
-            if ((prop.Tag is CollisionMesh))
+            if (prop.Tag is CollisionMesh)
             {
                 CollisionManager.Instance.CreateTerrainCollision(terrainModel, propContainers, propCollisions, terrainWorld, CollisionTag.Terrain, CollisionTag.Platform);
             }
