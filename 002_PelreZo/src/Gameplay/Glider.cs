@@ -363,14 +363,14 @@ namespace PelreZo.Gameplay
         /// </summary>
         public Vector3 LeftHandPosition
         {
-            get { return currentState.position + derivedState.orientation.Right * 0.5f + derivedState.orientation.Down * HAND_VERTICAL_OFFSET + derivedState.orientation.Backward * HAND_FORWARD_OFFSET; }
+            get { return currentState.position + derivedState.orientation.Right * HAND_HORIZONTAL_OFFSET + derivedState.orientation.Down * HAND_VERTICAL_OFFSET + derivedState.orientation.Backward * HAND_FORWARD_OFFSET; }
         }
         /// <summary>
         /// Position of the left hand
         /// </summary>
         public Vector3 RightHandPosition
         {
-            get { return currentState.position + derivedState.orientation.Left * 0.5f + derivedState.orientation.Down * HAND_VERTICAL_OFFSET + derivedState.orientation.Backward * HAND_FORWARD_OFFSET; }
+            get { return currentState.position + derivedState.orientation.Left * HAND_HORIZONTAL_OFFSET + derivedState.orientation.Down * HAND_VERTICAL_OFFSET + derivedState.orientation.Backward * HAND_FORWARD_OFFSET; }
         }
         /// <summary>
         /// The angles of the glider about the lateral, vertical,
