@@ -626,7 +626,7 @@ namespace PelreZo.Gameplay
             nearingEdgeOfWorld = currentState.position.LengthSquared() >= (worldSize * .32f) * (worldSize * .32f);
 
             // Find out if auto center is being used or not
-            bool autoCenter = StorageManager.Instance.PlayerSettings[((int)player)].autoCenter > 0;
+            bool autoCenter = StorageManager.Instance.PlayerSettings[(int)player].autoCenter > 0;
 
             // Update the glider using the input axes (roll, pitch)
             bool anyInput = UpdateFromInput(elapsedSeconds, autoCenter);
