@@ -1105,10 +1105,10 @@ namespace PelreZo.Gameplay
 
                 // Create an orientation using the normalised velocity
                 // and the glider's up vector
-                Vector3 vel1 = derivedState.orientation.Up;
+                Vector3 up = derivedState.orientation.Up;
                 // CreateWorld uses the velocity as forward and the glider's up as the up hint, so
                 // the velocity frame carries the glider's bank.
-                derivedState.velocityOrientation = Matrix.CreateWorld(Vector3.Zero, normalised, vel1);
+                derivedState.velocityOrientation = Matrix.CreateWorld(Vector3.Zero, normalised, up);
             }
             else
             {
