@@ -1174,9 +1174,9 @@ namespace PelreZo.Gameplay
                 rotateAxis.Normalize();
             // The resulting magnitude is the mean of the forward and right turn angles, in
             // radians.
-            float dot2 = (yawAngle + pitchAngle) * 0.5f;
+            float rotateAngle = (yawAngle + pitchAngle) * 0.5f;
 
-            derivedState.angularVelocity = rotateAxis * dot2;
+            derivedState.angularVelocity = rotateAxis * rotateAngle;
         }
 
         /// <summary>
