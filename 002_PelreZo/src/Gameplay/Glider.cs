@@ -1189,9 +1189,9 @@ namespace PelreZo.Gameplay
             body.Orientation = Conversion.ToJitterMatrix(Orientation);
 
             // A NaN angular velocity is not passed to Jitter; instead the body's own angular
-            // velocity is scaled down by HAND_FORWARD_OFFSET, which is 0.1.
+            // velocity is scaled down by 0.1.
             if (float.IsNaN(AngularVelocity.X) || float.IsNaN(AngularVelocity.Y) || float.IsNaN(AngularVelocity.Z))
-                body.AngularVelocity = body.AngularVelocity * HAND_FORWARD_OFFSET;
+                body.AngularVelocity = body.AngularVelocity * 0.1f;
             else
                 body.AngularVelocity = Conversion.ToJitterVector(AngularVelocity);
 
