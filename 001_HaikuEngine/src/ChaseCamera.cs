@@ -397,22 +397,21 @@ namespace Haiku.Engine
 
             #region Create true chase forward and up.
 
-            // Despite its name, this holds the rotated forward direction, and it is stored into
-            // chaseForward below.
-            Vector3 newChaseTrueUp = newChaseForward;
+            // This holds the rotated forward direction, and it is stored into chaseForward below.
+            Vector3 newChaseTrueForward = newChaseForward;
 
             // Transform by both quaternions
-            newChaseTrueUp = Vector3.Transform(newChaseTrueUp, pitchRotation);
-            newChaseTrueUp = Vector3.Transform(newChaseTrueUp, yawRotation);
+            newChaseTrueForward = Vector3.Transform(newChaseTrueForward, pitchRotation);
+            newChaseTrueForward = Vector3.Transform(newChaseTrueForward, yawRotation);
 
-            newChaseTrueUp.Normalize();
+            newChaseTrueForward.Normalize();
 
             #endregion
 
             #region Update current chase parameters to reflect new values
 
             chasePosition = newChasePosition;
-            chaseForward = newChaseTrueUp;
+            chaseForward = newChaseTrueForward;
 
             #region Get the "True" (not pseudo) new chase up and right parameters
 
