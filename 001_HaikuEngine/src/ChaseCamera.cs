@@ -419,8 +419,8 @@ namespace Haiku.Engine
             // forward. Up is rebuilt from the current camera position, so the roll lags the
             // spring.
             Vector3 LookAtTarget = chasePosition - newChaseForward * 20.0f;
-            Vector3 Up = Vector3.Normalize(LookAtTarget - position);
-            newChaseUp = Vector3.Cross(Up, newChaseRight);
+            Vector3 lookDirection = Vector3.Normalize(LookAtTarget - position);
+            newChaseUp = Vector3.Cross(lookDirection, newChaseRight);
             newChaseUp.Normalize();
             chaseUp = newChaseUp;
             chaseRight = newChaseRight;
