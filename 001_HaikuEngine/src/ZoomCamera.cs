@@ -243,7 +243,7 @@ namespace Haiku.Engine
             this.target = this.position + newForward * MAX_DIST_TO_TARGET * 2.0f;
 
             // Change up vector only over the last bit
-            if (distanceLeftForward < ZOOM_FROM_FORWARD_DURATION)
+            if (distanceLeftForward < START_UP_INTERPOLATION_FROM)
             {
                 // Relax the up vector to complete parent match as 
                 // forward match approaches.
