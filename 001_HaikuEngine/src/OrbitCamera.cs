@@ -269,8 +269,8 @@ namespace Haiku.Engine
             for( int i = 0; i <= MAX_CLEAR_SPACE_SEARCH_ITERATIONS; i++ )
             {
                 Vector3 tempDesiredPosition = Vector3.Zero;
-                Vector3 throwaway = Vector3.Zero;
-                CalculateDesiredPositionAndTarget(tempMove, out tempDesiredPosition, out throwaway);
+                Vector3 tempTarget = Vector3.Zero;
+                CalculateDesiredPositionAndTarget(tempMove, out tempDesiredPosition, out tempTarget);
                 // The probe is taken at the bottom of the collision sphere. The offset is added
                 // back to the position once a probe passes.
                 tempDesiredPosition.Y -= COLLISION_RADIUS;
@@ -278,7 +278,7 @@ namespace Haiku.Engine
                 {
                     this.position = tempDesiredPosition;
                     this.position.Y += COLLISION_RADIUS;
-                    this.target = throwaway;
+                    this.target = tempTarget;
                     this.revolutionTimer = tempMove;
                     break;
                 }
