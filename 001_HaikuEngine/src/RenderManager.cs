@@ -230,7 +230,7 @@ namespace Haiku.Engine
         {
             // Only depth is cleared, because back buffer clearing is disabled in Initialize;
             // colour left over from earlier passes stays in place.
-            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, (int)0);
+            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
 
             sceneInterface.BeginFrameRendering(sceneState, deferredBuffers);
             sceneInterface.RenderManager.Render();
@@ -256,7 +256,7 @@ namespace Haiku.Engine
             // The helper has to start its frame before the depth clear, so the clear hits the
             // helper's target and not the screen.
             renderTarget.BeginFrameRendering(sceneState);
-            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, (int)0);
+            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
 
             //Use this custom lighting system preferences instead of full-screen preferences
             sceneInterface.ApplyPreferences(renderTarget.Preferences);
@@ -275,7 +275,7 @@ namespace Haiku.Engine
         public void DrawScene(RenderTargetHelper renderTarget, Plane waterPlane)
         {
             renderTarget.BeginFrameRendering(sceneState, waterPlane);
-            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, (int)0);
+            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
 
             //Use this custom lighting system preferences instead of full-screen preferences
             sceneInterface.ApplyPreferences(renderTarget.Preferences);
@@ -296,7 +296,7 @@ namespace Haiku.Engine
         public void DrawScene(RenderTargetHelper renderTarget, Plane waterPlane, out Texture2D depth)
         {
             renderTarget.BeginFrameRendering(sceneState, waterPlane);
-            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, (int)0);
+            graphics.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
 
             //Use this custom lighting system preferences instead of full-screen preferences
             sceneInterface.ApplyPreferences(renderTarget.Preferences);
