@@ -306,8 +306,7 @@ namespace Haiku.Engine
 
             foreach (GameScreen screen in screens)
             {
-                String s = screen.GetType().Name;
-                screenNames.Add(s);
+                screenNames.Add(screen.GetType().Name);
             }
 
         }
