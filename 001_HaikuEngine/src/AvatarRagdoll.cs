@@ -60,11 +60,11 @@ namespace Haiku.Engine
 		public AvatarRagdoll(AvatarRenderer avatarRenderer)
 		{
 			this.avatarRenderer = avatarRenderer;
-			this.bodySizes = new Vector3[2] {
+			this.bodySizes = new Vector3[bodyCount] {
 				new Vector3(2f, 1f, 2.5f),
 				new Vector3(1f, 1f, 2f)
 			};
-			this.bodyOffsets = new Vector3[2] {
+			this.bodyOffsets = new Vector3[bodyCount] {
 				new Vector3(0f, 1.25f, 0f),
 				new Vector3(0.5f, -1f, 0f)
 			};
