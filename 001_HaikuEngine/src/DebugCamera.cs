@@ -266,7 +266,7 @@ namespace Haiku.Engine
                 SoundManager.Instance.PlayCue("MenuDecrement");
                 currentAvatarEmotion++;
                 // The index wraps after 6, so only the values 0 to 6 are ever cast to Emotion.
-                if (currentAvatarEmotion >= 7)
+                if (currentAvatarEmotion >= (int)Emotion.Count)
                 {
                     currentAvatarEmotion = 0;
                 }
