@@ -5,6 +5,17 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Haiku.Engine
 {
     /// <summary>
+    /// Represents the state of the onscreen instance.
+    /// </summary>
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden
+    }
+
+    /// <summary>
     /// A screen is a single layer that has update and draw logic, and which
     /// can be combined with other layers to build up a complex menu system.
     /// For instance the main menu, the options menu, the "are you sure you

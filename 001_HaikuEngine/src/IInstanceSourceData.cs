@@ -17,16 +17,4 @@ namespace Haiku.Engine
         /// </summary>
         short[] Indices { get; }
     }
-
-
-    /// <summary>
-    /// Represents the state of the onscreen instance.
-    /// </summary>
-    public enum ScreenState
-    {
-        TransitionOn,
-        Active,
-        TransitionOff,
-        Hidden
-    }
 }
