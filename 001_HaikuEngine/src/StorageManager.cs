@@ -507,13 +507,13 @@ namespace Haiku.Engine
                 {
                     // Unlike the main device, a player may decline; rejection is recorded and
                     // settings stay at defaults.
-                    e.Response = SaveDeviceEventResponse.Ignore;
+                    e.Response = SaveDeviceEventResponse.Nothing;
                     playerDeviceRejected[(int)e.PlayerToPrompt.GetValueOrDefault()] = true;
                 };
 
                 saveDevice.DeviceDisconnected += delegate(object s, SaveDeviceEventArgs e)
                 {
-                    e.Response = SaveDeviceEventResponse.Ignore;
+                    e.Response = SaveDeviceEventResponse.Nothing;
                     // Disconnection clears the rejected flag rather than setting it.
                     playerDeviceRejected[(int)e.PlayerToPrompt.GetValueOrDefault()] = false;
                 };

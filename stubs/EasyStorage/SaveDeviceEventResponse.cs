@@ -9,6 +9,6 @@ namespace EasyStorage
         /// <summary>Make the player choose a device again.</summary>
         Force,
         /// <summary>Carry on without a device.</summary>
-        Ignore,
+        Nothing,
     }
 }
