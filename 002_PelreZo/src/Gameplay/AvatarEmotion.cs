@@ -24,18 +24,18 @@ namespace PelreZo.Gameplay
         {
             AvatarEye.Neutral,
             AvatarEye.Happy,
-            AvatarEye.Surprised,
+            AvatarEye.Shocked,
             AvatarEye.Angry,
             AvatarEye.Sad,
-            AvatarEye.Surprised,
+            AvatarEye.Shocked,
             AvatarEye.Sad
         };
 
         private static readonly AvatarEyebrow[] EYEBROWS = new AvatarEyebrow[]
         {
             AvatarEyebrow.Neutral,
-            AvatarEyebrow.Happy,
-            AvatarEyebrow.Happy,
+            AvatarEyebrow.Raised,
+            AvatarEyebrow.Raised,
             AvatarEyebrow.Angry,
             AvatarEyebrow.Sad,
             AvatarEyebrow.Sad,
@@ -49,8 +49,8 @@ namespace PelreZo.Gameplay
             AvatarMouth.Happy,
             AvatarMouth.Angry,
             AvatarMouth.Sad,
-            AvatarMouth.Surprised,
-            AvatarMouth.Surprised
+            AvatarMouth.Shocked,
+            AvatarMouth.Shocked
         };
 
         private Emotion currentEmotion;

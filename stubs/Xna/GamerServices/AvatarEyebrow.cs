@@ -8,8 +8,8 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         /// <summary>At rest.</summary>
         Neutral,
-        /// <summary>Happy.</summary>
-        Happy,
+        /// <summary>Raised.</summary>
+        Raised,
         /// <summary>Sad.</summary>
         Sad,
         /// <summary>Angry.</summary>

@@ -14,7 +14,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         Sad,
         /// <summary>Angry.</summary>
         Angry,
-        /// <summary>Surprised.</summary>
-        Surprised,
+        /// <summary>Shocked.</summary>
+        Shocked,
     }
 }
