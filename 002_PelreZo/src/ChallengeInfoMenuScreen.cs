@@ -242,7 +242,7 @@ namespace PelreZo
             Vector2 personalBestPosition = new Vector2(panelLeft + PANEL_BORDER, panelTop + (int)worldSize.Y + 5 + PANEL_BORDER + (int)medalAchievedSize.Y - 5 + PANEL_BORDER + MEDAL_HEIGHT + PANEL_BORDER + PANEL_BORDER);
 
             personalBestLabel = new Label("Personal Best", null, personalBestPosition, ScreenManager.BodyMediumFont, Color.White);
-            Vector2 playerNamePosition = new Vector2(panelLeft + PANEL_BORDER + 8, panelTop + (int)worldSize.Y + 5 + PANEL_BORDER + (int)medalAchievedSize.Y - 5 + PANEL_BORDER + MEDAL_HEIGHT + PANEL_BORDER + PANEL_BORDER + (int)personalBestSize.Y - 9);
+            Vector2 playerNamePosition = new Vector2(panelLeft + PANEL_BORDER + NAME_GAP, panelTop + (int)worldSize.Y + 5 + PANEL_BORDER + (int)medalAchievedSize.Y - 5 + PANEL_BORDER + MEDAL_HEIGHT + PANEL_BORDER + PANEL_BORDER + (int)personalBestSize.Y - 9);
 
             playerNameLabel = new Label(gamerScore.Gamer, null, playerNamePosition, ScreenManager.BodySmallFont, Color.White);
             playerNameLabel.DrawDropShadow = false;
@@ -291,7 +291,7 @@ namespace PelreZo
 
             totalY += (int)rivalMediumSize.Y - MIDDLE_GAP;
 
-            position = new Vector2(panelRight + PANEL_BORDER + 8, totalY);
+            position = new Vector2(panelRight + PANEL_BORDER + NAME_GAP, totalY);
 
             string name = "No Competitor!";
 
