@@ -196,9 +196,9 @@ namespace PelreZo
                 SpriteFont tipsFont = ScreenManager.BodyLargeFont;
 
                 Viewport viewport = ScreenManager.Game.GraphicsDevice.Viewport;
-                // Despite its name, this holds the full viewport size. Each position halves or
+                // This holds the full viewport size. Each position halves or
                 // scales it. Example: 1280x720.
-                Vector2 centerVector = new Vector2(viewport.Width, viewport.Height);
+                Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
                 // TransitionAlpha fades the text in and out with the screen.
                 Color mainColor = new Color(255, 255, 255, TransitionAlpha);
                 Color titleColor = new Color(255, 222, 0, TransitionAlpha);
@@ -214,9 +214,9 @@ namespace PelreZo
 
                 // Right-aligned with a margin of 8% of the width. At 1280 wide, X = 1280 - (102.4
                 // + text width).
-                position.X = centerVector.X - (centerVector.X * 0.08f + tipsMessageMeasure.X);
+                position.X = viewportSize.X - (viewportSize.X * 0.08f + tipsMessageMeasure.X);
                 // Bottom margin of 10% of the height. At 720 high, Y = 720 - text height - 72.
-                position.Y = centerVector.Y - tipsMessageMeasure.Y - centerVector.Y * 0.1f;
+                position.Y = viewportSize.Y - tipsMessageMeasure.Y - viewportSize.Y * 0.1f;
                 
                 spriteBatch.DrawString(tipsFont, loadingMessage, position, mainColor);
 
@@ -225,19 +225,19 @@ namespace PelreZo
                 Vector2 hintMessageMeasure = titleFont.MeasureString(hintTitle);
                 // Halving the leftover space centres the text on both axes. The offset then moves
                 // it vertically.
-                position = (centerVector - hintMessageMeasure) / 2;
+                position = (viewportSize - hintMessageMeasure) / 2;
                 position.Y += HINT_TITLE_YPOS_OFFSET;
 
                 spriteBatch.DrawString(titleFont, hintTitle, position, titleColor);
 
                 hintMessageMeasure = hintFont.MeasureString(hintMessage1);
-                position = (centerVector - hintMessageMeasure) / 2;
+                position = (viewportSize - hintMessageMeasure) / 2;
                 position.Y += HINT1_YPOS_OFFSET;
 
                 spriteBatch.DrawString(hintFont, hintMessage1, position, mainColor);
 
                 hintMessageMeasure = hintFont.MeasureString(hintMessage2);
-                position = (centerVector - hintMessageMeasure) / 2;
+                position = (viewportSize - hintMessageMeasure) / 2;
                 position.Y += HINT2_YPOS_OFFSET;
 
                 spriteBatch.DrawString(hintFont, hintMessage2, position, mainColor);
@@ -248,8 +248,8 @@ namespace PelreZo
                 position = Vector2.Zero;
 
                 // Left margin of 9% of the width, which is 115.2 at 1280.
-                position.X += centerVector.X * 0.09f;
-                position.Y = centerVector.Y - tipsMessageMeasure.Y - centerVector.Y * 0.1f;
+                position.X += viewportSize.X * 0.09f;
+                position.Y = viewportSize.Y - tipsMessageMeasure.Y - viewportSize.Y * 0.1f;
 
                 spriteBatch.DrawString(tipsFont, tipMessage, position, mainColor);
 
