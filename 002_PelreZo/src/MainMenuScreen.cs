@@ -42,7 +42,7 @@ namespace PelreZo
             this.freeFlightMenuEntry = new MenuEntry("Free Flight");
             this.multiplayerMenuEntry = new MenuEntry("Multiplayer");
             this.scoreboardsMenuEntry = new MenuEntry("Scoreboards");
-            MenuEntry howToPlayMenuEntry = new MenuEntry("Help & Options");
+            MenuEntry helpAndOptionsMenuEntry = new MenuEntry("Help & Options");
             MenuEntry exitMenuEntry = new MenuEntry("Exit Game");
 
             // Hook up menu event handlers.
@@ -53,7 +53,7 @@ namespace PelreZo
             
             this.scoreboardsMenuEntry.Selected += ScoreboardsMenuEntrySelected;
 
-            howToPlayMenuEntry.Selected += HelpAndOptionsMenuEntrySelected;
+            helpAndOptionsMenuEntry.Selected += HelpAndOptionsMenuEntrySelected;
             exitMenuEntry.Selected += ExitMenuEntrySelected;
 
             // Add entries to the menu.
@@ -63,7 +63,7 @@ namespace PelreZo
                 // Scoreboards sit between Multiplayer and Help, so trial gating below affects the
                 // middle three entries.
                 MenuEntries.Add(this.scoreboardsMenuEntry);
-            MenuEntries.Add(howToPlayMenuEntry);
+            MenuEntries.Add(helpAndOptionsMenuEntry);
             // In trial mode, Free Flight, Multiplayer and Scoreboards stay listed but greyed out,
             // and the purchase entry goes just before Exit.
             if (Guide.IsTrialMode)
