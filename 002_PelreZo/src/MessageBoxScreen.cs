@@ -163,26 +163,26 @@ namespace PelreZo
             if (!showCancel)
             {
                 // Without Cancel, the single icon is centred horizontally.
-                iconPNGPosition = (int)(viewportSize.X / 2) - ScreenManager.buttonIcons[2].Width / 2;
+                iconPNGPosition = (int)(viewportSize.X / 2) - ScreenManager.buttonIcons[(int)ButtonIcons.A].Width / 2;
                 confirmString = "OK";
             }
 
-            // buttonIcons[2] is the confirm button and buttonIcons[3] the cancel button. Each
+            // The ButtonIcons.A icon is the confirm button and ButtonIcons.B the cancel button. Each
             // label is drawn 50 pixels to the right of its icon.
-            spriteBatch.Draw(ScreenManager.buttonIcons[2],
+            spriteBatch.Draw(ScreenManager.buttonIcons[(int)ButtonIcons.A],
                         new Rectangle(iconPNGPosition,
                                       (int)(viewportSize.Y / 2) + 5,
-                                      ScreenManager.buttonIcons[2].Width,
-                                      ScreenManager.buttonIcons[2].Height),
+                                      ScreenManager.buttonIcons[(int)ButtonIcons.A].Width,
+                                      ScreenManager.buttonIcons[(int)ButtonIcons.A].Height),
                         color);
 
             if (showCancel)
             {
-                spriteBatch.Draw(ScreenManager.buttonIcons[3],
+                spriteBatch.Draw(ScreenManager.buttonIcons[(int)ButtonIcons.B],
                         new Rectangle((int)(viewportSize.X / 2) + 10,
                                       (int)(viewportSize.Y / 2) + 5,
-                                      ScreenManager.buttonIcons[3].Width,
-                                      ScreenManager.buttonIcons[3].Height),
+                                      ScreenManager.buttonIcons[(int)ButtonIcons.B].Width,
+                                      ScreenManager.buttonIcons[(int)ButtonIcons.B].Height),
                         color);
                 this.DrawOutlinedString(font, "Cancel", 
                     new Vector2((int)(viewportSize.X / 2) + 60,
