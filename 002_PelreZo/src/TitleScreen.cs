@@ -172,7 +172,7 @@ namespace PelreZo
             {
                 // Alpha fades in a straight line over the animation, e.g. 0.75 s of 1.5 s gives
                 // round(0.5 * 255) = 128; past the end it clamps to 0.
-                float currentAlpha = (float)Math.Round(((1.0f - animationTimer/GAME_LOGO_ANIMATION_DURATION) * 255.0f));
+                float currentAlpha = (float)Math.Round((1.0f - animationTimer/GAME_LOGO_ANIMATION_DURATION) * 255.0f);
 
                 currentAlpha = MathHelper.Clamp(currentAlpha, 0, 255);
                 drawColor.A = (byte)currentAlpha;
