@@ -250,7 +250,7 @@ namespace PelreZo
             // The border alpha is 255 * (A / 255 / 1.1) to the fourth power, so at full alpha it
             // is about 174 and it falls away quickly as the entry fades.
             double linearColor = Math.Pow(0.003921569f * (color.A / 1.1f), 4);
-            byte alpha = (byte)((linearColor) * 255.0);
+            byte alpha = (byte)(linearColor * 255.0);
             borderColor.A = alpha;
 
             SpriteBatch spriteBatch = screen.ScreenManager.SpriteBatch;
