@@ -82,7 +82,7 @@ namespace DPSF.ParticleSystems
             //// Set the Colors
             cParticle.StartColor = new Color(255, 255, 255, 0); // White, but with 0 Alpha
             // The peak alpha is only 6 to 12 out of 255, so a single puff stays faint.
-            cParticle.EndColor = (DPSFHelper.LerpColor(new Color(255, 255, 250, 6), new Color(255, 255, 250, 12), RandomNumber.NextFloat()));
+            cParticle.EndColor = DPSFHelper.LerpColor(new Color(255, 255, 250, 6), new Color(255, 255, 250, 12), RandomNumber.NextFloat());
             // The start alpha is already 0, so a zero end alpha keeps puffs below world Y 100
             // invisible for their whole life.
             if (cParticle.Position.Y < 100.0f)
