@@ -97,7 +97,7 @@ namespace PelreZo
             Color titleColour = new Color(255, 222, 0, TransitionAlpha);
 
             // The backbuffer is darkened by the same alpha as the text, so both fade together.
-            ScreenManager.FadeBackBufferToBlack((int)TransitionAlpha);
+            ScreenManager.FadeBackBufferToBlack(TransitionAlpha);
 
             batch.Begin();
 
