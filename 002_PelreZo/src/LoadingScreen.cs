@@ -196,8 +196,8 @@ namespace PelreZo
                 SpriteFont tipsFont = ScreenManager.BodyLargeFont;
 
                 Viewport viewport = ScreenManager.Game.GraphicsDevice.Viewport;
-                // This holds the full viewport size. Each position halves or
-                // scales it. Example: 1280x720.
+                // The full viewport size, which each position halves or scales. Example:
+                // 1280x720.
                 Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
                 // TransitionAlpha fades the text in and out with the screen.
                 Color mainColor = new Color(255, 255, 255, TransitionAlpha);
